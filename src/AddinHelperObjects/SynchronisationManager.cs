@@ -3,7 +3,7 @@ using System.ComponentModel;
 using RenmeRa.ComMarshalling;
 using RenmeRa.CoreUtil.Trace;
 using RenmeRa.Engine;
-using Outlook;
+using Microsoft.Office.Interop.Outlook;
 
 namespace RenmeRa.AddinHelperObjects {
   internal class SynchronisationManager : TalsatoObject, IDisposable {

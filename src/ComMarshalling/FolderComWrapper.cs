@@ -3,6 +3,7 @@ namespace RenmeRa.ComMarshalling
     using System.Reflection;
 
     using Redemption;
+    using Outlook = Microsoft.Office.Interop.Outlook;
 
     class FolderComWrapper : ComWrapper<RDOFolder>
     {

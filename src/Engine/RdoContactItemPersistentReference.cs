@@ -3,6 +3,7 @@ using RenmeRa.ComMarshalling;
 using RenmeRa.CoreUtil.Trace;
 using RenmeRa.Extensions;
 using Redemption;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace RenmeRa.Engine
 {

@@ -3,9 +3,9 @@ using System.Reflection;
 using RenmeRa.ComMarshalling;
 using RenmeRa.CoreUtil.Trace;
 using RenmeRa.Extensions;
-using Outlook;
+using Microsoft.Office.Interop.Outlook;
 using Redemption;
-using _MailItem = Outlook._MailItem;
+using _MailItem = Microsoft.Office.Interop.Outlook._MailItem;
 
 namespace RenmeRa.Engine
 {

@@ -1,5 +1,5 @@
 using System;
-using Outlook;
+using Microsoft.Office.Interop.Outlook;
 
 namespace RenmeRa.Engine
 {
