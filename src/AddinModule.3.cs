@@ -346,7 +346,7 @@ namespace RenmeRa
         {
             try {
                 if (MailAnalyzer != null) {
-                    RibbonButtonOnOffMode = MailAnalyzer.IsRunning ? CynevanRibbonButtonOnOffMode.TurnOn : CynevanRibbonButtonOnOffMode.TurnOff;
+                    RibbonButtonOnOffMode = MailAnalyzer.IsRunning ? CynevanRibbonButtonOnOffMode.TurnOff : CynevanRibbonButtonOnOffMode.TurnOn;
                 }
             }
             catch (Exception exception) {
@@ -359,7 +359,7 @@ namespace RenmeRa
             try {
                 var cynevanPanelIsHidden = Settings.Default.CynevanPanelIsHidden;
                 RibbonButtonHideShowMode = cynevanPanelIsHidden 
-                    ? CynevanRibbonButtonHideShowMode.Hide : CynevanRibbonButtonHideShowMode.Show;
+                    ? CynevanRibbonButtonHideShowMode.Hidden : CynevanRibbonButtonHideShowMode.Displayed;
             }
             catch (Exception exception) {
                 LogActivityException(exception);
@@ -375,7 +375,7 @@ namespace RenmeRa
                 TraceUtil.Indent();
 
                 RibbonButtonHideShowMode =
-                    Settings.Default.CynevanPanelIsHidden ? CynevanRibbonButtonHideShowMode.Hide : CynevanRibbonButtonHideShowMode.Show;
+                    Settings.Default.CynevanPanelIsHidden ? CynevanRibbonButtonHideShowMode.Hidden : CynevanRibbonButtonHideShowMode.Displayed;
 
                 RibbonButtonOnOffMode = CynevanRibbonButtonOnOffMode.TurnOff;
             }
@@ -475,8 +475,6 @@ namespace RenmeRa
             }
         }
 
-        private bool _backstageViewLogGroupInitialized;
-
         /// <summary>
         /// Runs only once, so the OnChange handler is subscribed a single time however often the
         /// view refreshes.
@@ -552,7 +550,7 @@ namespace RenmeRa
                 // CodeBase is used rather than Location because shadow copying can move Location
                 // away from the folder that holds the native DLLs.
                 var path = new Uri(assembly.CodeBase).LocalPath;
-                var binDirectory = path.Substring(0, path.LastIndexOf('\\'));
+                var binDirectory = Path.GetDirectoryName(path);
 
                 // Only the 32-bit file is checked; the 64-bit path is set on the assumption that
                 // it sits beside it.

@@ -10,16 +10,13 @@ using System.Diagnostics;
 using AddinExpress.MSO;
 using AddinExpress.OL;
 using RenmeRa.WCF;
-using RenmeRa.Engine.Contacts;
 using RenmeRa.Engine.MailAnalysis;
-using RenmeRa.opportunities;
 using RenmeRa.AddinHelperObjects;
 using RenmeRa.Forms;
 using RenmeRa.Forms.Messages.Info;
 using RenmeRa.Forms.Messages.Warning;
 using RenmeRa.Forms.Messages.Error;
 using RenmeRa.ComMarshalling;
-using RenmeRa.Engine.Contacts.Creation;
 using RenmeRa.CoreUtil.Trace;
 
 namespace RenmeRa {

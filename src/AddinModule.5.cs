@@ -494,7 +494,7 @@ namespace RenmeRa
                 {
                     // Reaches Outlook through CurrentInstance instead of this instance, unlike the
                     // other selection helpers.
-                    using (var explorerWrapper = new ComWrapper<Outlook.Explorer>(this.CurrentInstance.OutlookApp.ActiveExplorer()))
+                    using (var explorerWrapper = new ComWrapper<Outlook.Explorer>(CurrentInstance.OutlookApp.ActiveExplorer()))
                     {
                         var activeExplorer = explorerWrapper.ComObject;
 
@@ -540,7 +540,7 @@ namespace RenmeRa
                 }
                 catch (Exception ex)
                 {
-                    this.CurrentInstance.LogActivityException(ex);
+                    CurrentInstance.LogActivityException(ex);
                 }
 
                 return selectedContact;

@@ -10,8 +10,6 @@ using RenmeRa.Properties;
 
 namespace RenmeRa
 {
-    [Guid("B3A714C5-4D0C-4B12-9315-EAD12284C2A5"),
-     ProgId("Renmera.AddinModule")]
     public partial class AddinModule : ADXAddinModule, INotifyPropertyChanged
     {
         /// <summary>

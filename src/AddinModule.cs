@@ -10,30 +10,15 @@ using System.Windows.Forms;
 using AddinExpress.MSO;
 using AddinExpress.OL;
 using RenmeRa.AddinHelperObjects;
-#if DEBUG
-using RenmeRa.AddinWindows.Forms;
-#endif
 using RenmeRa.ComMarshalling;
 using RenmeRa.CoreUtil;
 using RenmeRa.CoreUtil.Trace;
-using RenmeRa.CoreUtil.Win32;
-using RenmeRa.AddinWindows.Forms.UIPresenters;
 using RenmeRa.Engine.MailAnalysis;
-using RenmeRa.Engine.Registration;
-using RenmeRa.Engine.WcfClientInterface;
-using RenmeRa.Engine.Registration.Behaviors;
-using RenmeRa.Engine.WcfClientInterface.Behaviours;
-using RenmeRa.MessageManagement;
-using Message = RenmeRa.Engine.WcfClientInterface.Messages.Message;
 using MessageBox = System.Windows.Forms.MessageBox;
-using MessageStatus = RenmeRa.Engine.WcfClientInterface.Messages.MessageStatus;
 using RdoFolder = Redemption.RDOFolder;
 using RdoContactItem = Redemption.RDOContactItem;
 
-using RenmeRa.Engine.Registration.Entities;
-using RenmeRa.AddinCore;
 using Outlook = Microsoft.Office.Interop.Outlook;
-using Office = Microsoft.Office.Interop.Office;
 
 namespace RenmeRa {
     [Guid("B3A714C5-4D0C-4B12-9315-EAD12284C2A5")]

@@ -5,7 +5,6 @@ using System.Linq;
 
 using AddinExpress.MSO;
 using RenmeRa.WCF;
-using RenmeRa.Registration;
 using RenmeRa.Properties;
 using RenmeRa.CoreUtil.Trace;
 using System.Diagnostics;
@@ -16,9 +15,6 @@ using RenmeRa.Extensions;
 using AddinExpress.OL;
 using System.Windows.Forms;
 using RenmeRa.Forms;
-using RenmeRa.Core;
-using RenmeRa.OlUtil.Store;
-using RenmeRa.RecallAssistance;
 using System.Reflection;
 
 namespace RenmeRa
@@ -107,7 +103,7 @@ namespace RenmeRa
 				// unchanged and the call returns without an error.
 				if (RegistrationManager != null && RegistrationManager.HasValidLicenseStatus)
 				{
-					MailAnalyzer.Start(displayCheckPopUp: false);
+					MailAnalyzer.Start(false);
 					LogActivity(LogActivityType.SuspendRestart, @"The add-in's analyzer has been restarted");
 					IsCynevanOn = true;
 				}

@@ -6,7 +6,6 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Threading;
 using System.Windows.Forms;
-using RenmeRa.Attributes;
 using RenmeRa.CoreUtil;
 using RenmeRa.CoreUtil.Trace;
 using RenmeRa.Engine;
@@ -300,7 +299,7 @@ namespace RenmeRa.AddinHelperObjects
 			// Check cases by update conditions from settings
 			bool isUpdateAvailable;
 
-			if (Addin.AddinUpdateFrequency == ADXFrequencyType.ADXFMajorOnly && !forceMinorUpdate)
+			if (Addin.AddinUpdateFrequency == CynevanAddinUpdateFrequency.MajorOnly && !forceMinorUpdate)
 			{
 				TraceUtil.TraceInformation("Update frequency is major updates only");
 				isUpdateAvailable = IsMajorUpdate(updateUrl);

@@ -6,7 +6,7 @@ using RenmeRa.Engine;
 using Microsoft.Office.Interop.Outlook;
 
 namespace RenmeRa.AddinHelperObjects {
-  internal class SynchronisationManager : TalsatoObject, IDisposable {
+  internal partial class SynchronisationManager : TalsatoObject, IDisposable {
     private readonly ComWrapper<SyncObject> _syncObjectWrapper;
 
     /// <summary>
@@ -28,6 +28,7 @@ namespace RenmeRa.AddinHelperObjects {
 
     protected void Dispose(bool disposing) {
       if (disposing) {
+        DetachSyncObjectEvents();
         _syncObjectWrapper.Dispose();
       }
 

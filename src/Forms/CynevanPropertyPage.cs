@@ -12,7 +12,6 @@ using RenmeRa.CoreUtil.Trace;
 using RenmeRa.Forms.Messages.Error;
 using RenmeRa.Forms.Messages.Questions;
 using RenmeRa.Forms.Messages.Warning;
-using RenmeRa.Forms.Option_page;
 using RenmeRa.WCF;
 using Application = Microsoft.Office.Interop.Outlook.Application;
 using Button = System.Windows.Forms.Button;
@@ -803,7 +802,7 @@ namespace RenmeRa.Forms
                     // Once a server setting exists, the selection follows Addin.CaltadexServer
                     // rather than the stored string. Only Dev maps to index 1, and every other
                     // value maps to index 0.
-                    if (Addin.CaltadexServer == CaltadexServerType.Dev)
+                    if (Addin.CaltadexServer == CaltadexServer.CaltadexDev)
                     {
                         TraceUtil.TraceInformation("=> select DEV");
                         comboBoxCaltadexServer.SelectedIndex = 1;

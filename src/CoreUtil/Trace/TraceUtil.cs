@@ -135,6 +135,14 @@ namespace RenmeRa.CoreUtil.Trace
 			IndentLevel++;
 		}
 
+		/// <summary>
+		/// Indents one level now; the returned scope puts the level back when disposed.
+		/// </summary>
+		public static IDisposable TraceIndent()
+		{
+			return new TraceIndenter();
+		}
+
 		public static void Unindent()
 		{
 			if (IndentLevel > 0)

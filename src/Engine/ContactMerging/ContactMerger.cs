@@ -7,19 +7,16 @@ namespace RenmeRa.Engine.ContactMerging
 	using System.Text;
 	using System.Threading;
 
-	using CoreUtil.Extensions;
 	using CoreUtil.Trace;
 
 	using Redemption;
 
 	using Thought.vCards;
 
-	using Activity;
 	using ComMarshalling;
 	using Engine.EventLog;
 	using Extensions;
 	using Properties;
-	using Saving;
 
 	internal partial class ContactMerger : IDisposable
 	{

@@ -5,15 +5,10 @@ using System.Linq;
 using System.Text;
 using RenmeRa.ComMarshalling;
 using RenmeRa.CoreUtil.Trace;
-using RenmeRa.Engine.Attribute;
-using RenmeRa.Engine.ContactProcessing;
-using RenmeRa.Engine.Recognition;
 using RenmeRa.Extensions;
 using RenmeRa.Properties;
 using Redemption;
 using Thought.vCards;
-using Configuration = RenmeRa.Config.Configuration;
-using LogEventType = RenmeRa.Engine.TypeC.LogEventType;
 
 namespace RenmeRa.Engine.EventLog
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -111,6 +112,121 @@ namespace RenmeRa.Forms.Messages
             {
                 Addin.LogActivityException(ex);
             }
+        }
+
+        #endregion
+
+        #region Layout of forms built in code
+
+        /// <summary>
+        /// Controls added by the last LayoutMessage call, removed again by the next one.
+        /// </summary>
+        private readonly List<Control> _laidOutControls = new List<Control>();
+
+        /// <summary>
+        /// Lays out a message form built in code, without designer resources: the icon at the top
+        /// left, the message wrapped to its right, the inputs stacked under the message at the same
+        /// width, and the buttons right-aligned along the bottom in the order given. Enter answers
+        /// the first OK/Yes button (else the first button); Esc answers the Cancel/No button, or a
+        /// lone button. A second call replaces what the first one added. Example: a two-line
+        /// message and one text box give a 464 px wide client area, the text box under the message
+        /// and the buttons under the text box.
+        /// </summary>
+        protected void LayoutMessage(string message, Control[] inputs, params Button[] buttons)
+        {
+            const int margin = 12, textLeft = 72, textWidth = 380, buttonHeight = 25;
+            SuspendLayout();
+            foreach (var control in _laidOutControls)
+            {
+                Controls.Remove(control);
+            }
+            _laidOutControls.Clear();
+
+            AutoScaleMode = AutoScaleMode.None;
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            MaximizeBox = false;
+            MinimizeBox = false;
+            ShowInTaskbar = false;
+            StartPosition = FormStartPosition.CenterScreen;
+            if (!Controls.Contains(pictureBox1))
+            {
+                Controls.Add(pictureBox1);
+            }
+            pictureBox1.SizeMode = PictureBoxSizeMode.Zoom;
+            pictureBox1.SetBounds(margin, margin, 48, 48);
+
+            // The leading "_" keeps the label out of the resize handler, which would change its
+            // wrap width.
+            var text = message ?? string.Empty;
+            var label = new Label { Name = "_labelMessage", AutoSize = false, Text = text };
+            int textHeight = TextRenderer.MeasureText(text, Font, new Size(textWidth, 0), TextFormatFlags.WordBreak).Height;
+            label.SetBounds(textLeft, margin, textWidth, textHeight + 4);
+            _laidOutControls.Add(label);
+
+            int y = Math.Max(label.Bottom, pictureBox1.Bottom) + 10;
+            foreach (var input in inputs)
+            {
+                input.SetBounds(textLeft, y, textWidth, input.Height);
+                _laidOutControls.Add(input);
+                y = input.Bottom + 6;
+            }
+
+            int x = textLeft + textWidth;
+            for (int i = buttons.Length - 1; i >= 0; i--)
+            {
+                var button = buttons[i];
+                int width = Math.Max(75, TextRenderer.MeasureText(button.Text, Font).Width + 20);
+                x -= width;
+                button.SetBounds(x, y + 4, width, buttonHeight);
+                button.TabIndex = 100 + i;
+                _laidOutControls.Add(button);
+                x -= 6;
+            }
+
+            Button accept = null, cancel = buttons.Length == 1 ? buttons[0] : null;
+            foreach (var button in buttons)
+            {
+                if (accept == null && (button.DialogResult == DialogResult.OK || button.DialogResult == DialogResult.Yes))
+                    accept = button;
+                if (button.DialogResult == DialogResult.Cancel || button.DialogResult == DialogResult.No)
+                    cancel = button;
+            }
+            AcceptButton = accept ?? (buttons.Length > 0 ? buttons[0] : null);
+            CancelButton = cancel;
+
+            Controls.AddRange(_laidOutControls.ToArray());
+            ClientSize = new Size(textLeft + textWidth + margin, buttons.Length > 0 ? y + 4 + buttonHeight + margin : y + margin - 6);
+            InitializeAddinSpecificComponents();
+            ResumeLayout(false);
+            PerformLayout();
+        }
+
+        /// <summary>
+        /// Same as above for a message without inputs.
+        /// </summary>
+        protected void LayoutMessage(string message, params Button[] buttons)
+        {
+            LayoutMessage(message, new Control[0], buttons);
+        }
+
+        /// <summary>
+        /// A button that closes the dialog with the given result (None keeps it open). Without a
+        /// text, OK and Cancel get the OK and CANCEL resources, the other results their names.
+        /// </summary>
+        protected static Button MessageButton(DialogResult result, string text = null)
+        {
+            if (text == null)
+            {
+                switch (result)
+                {
+                    case DialogResult.OK: text = Resources.OK; break;
+                    case DialogResult.Cancel: text = Resources.CANCEL; break;
+                    case DialogResult.Yes: text = "&Yes"; break;
+                    case DialogResult.No: text = "&No"; break;
+                    default: text = result.ToString(); break;
+                }
+            }
+            return new Button { Text = text, DialogResult = result, UseVisualStyleBackColor = true };
         }
 
         #endregion

@@ -8,7 +8,6 @@ using RenmeRa.Annotations;
 using RenmeRa.CoreUtil.Trace;
 using RenmeRa.Extensions;
 using RenmeRa.Properties;
-using RenmeRa.Service.Contact;
 using RenmeRa.WCF;
 
 namespace RenmeRa.Forms.Flashback.Import

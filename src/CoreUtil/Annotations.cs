@@ -1,0 +1,13 @@
+using System;
+
+namespace RenmeRa.Annotations
+{
+    /// <summary>
+    /// Marks a method that raises PropertyChanged for the property named by its string argument.
+    /// Only a hint for code analysis; it has no effect at run time.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute
+    {
+    }
+}
