@@ -9,6 +9,7 @@ using RenmeRa.AddinHelperObjects;
 using RenmeRa.ComMarshalling;
 using RenmeRa.CoreUtil;
 using RenmeRa.CoreUtil.Trace;
+using RenmeRa.Extensions;
 using RenmeRa.Forms.Messages.Warning;
 using RenmeRa.Properties;
 using RenmeRa.WCF;

@@ -23,10 +23,10 @@ namespace RenmeRa
             get
             {
                 var assembly = System.Reflection.Assembly.GetExecutingAssembly();
-                // CodeBase is a URI, so it is converted to a local file path before the folder is
-                // cut off at the last backslash.
+                // CodeBase is a URI, so it is converted to a local file path before its folder is
+                // taken.
                 string localDllPath = new Uri(assembly.CodeBase).LocalPath;
-                string dllFolder = localDllPath.Substring(0, localDllPath.LastIndexOf('\\'));
+                string dllFolder = Path.GetDirectoryName(localDllPath);
                 return dllFolder;
             }
         }

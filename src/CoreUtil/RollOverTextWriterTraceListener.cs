@@ -35,7 +35,6 @@ namespace RenmeRa.CoreUtil
             {
                 // A LogBehaviour of 0 selects buffered mode.
                 _bufferedTrace = Settings.Default.LogBehaviour == 0;
-                Settings.Default.PropertyChanged += Settings_OnPropertyChanged;
                 _cache = new StringStore();
                 if (_bufferedTrace)
                 {
@@ -67,6 +66,7 @@ namespace RenmeRa.CoreUtil
                 _traceWriter = new StreamWriter(LogFilePath, true, Encoding.UTF8) {AutoFlush = true};
                 _traceWriter.WriteLine();
                 _traceWriter.WriteLine("----------");
+                Settings.Default.PropertyChanged += Settings_OnPropertyChanged;
             }
             catch (Exception ex)
             {

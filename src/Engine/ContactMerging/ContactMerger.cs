@@ -714,7 +714,7 @@ namespace RenmeRa.Engine.ContactMerging
 						if (!shouldSkipNextAddresses)
 						{
 							rdoMailingAddress addressType = _contactItem.GetFirstFreePostalAddressSlot();
-							if (addressType == rdoMailingAddress.olNone)
+							if (addressType == rdoMailingAddress.rdoNone)
 							{
 								TraceUtil.TraceInformation("No available address slot for this new address, drop it.");
 							}

@@ -508,7 +508,7 @@ namespace RenmeRa.Forms.Flashback.Export {
                 while (true) {
                   bool                    success;
                   try {
-                    rdoPstStore = stores.AddPstStoreWithPassword(myPstFileName, password: password);
+                    rdoPstStore = stores.AddPstStoreWithPassword(myPstFileName, Password: password);
                     success     = true;
                   }
                   catch (Exception ex1) {
