@@ -953,7 +953,7 @@ namespace RenmeRa
                 {
                     TraceUtil.TraceError("In AddinModule.LogActivity, cannot obtain access token from Caltadex server even after re-asking it. Stop add-in.");
                     AddinActive = false;
-                    MailAnalyzer.Stop();
+                    MailAnalyzer?.Stop();
                 }
                 else
                 {
@@ -962,7 +962,7 @@ namespace RenmeRa
                     {
                         TraceUtil.TraceError("In AddinModule.LogActivity, cannot re-instantiate an Activity Logger, stop add-in.");
                         AddinActive = false;
-                        MailAnalyzer.Stop();
+                        MailAnalyzer?.Stop();
                     }
                     TraceUtil.TraceWarning(format, arguments);
                     return ActivityLogger.LogActivity(activityType, format, arguments);

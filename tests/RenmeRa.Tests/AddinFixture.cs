@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Office.Interop.Outlook;
+using Microsoft.Office.Interop.Outlook.Mapi;
+using RenmeRa.Properties;
+using Xunit;
+using Application = System.Windows.Forms.Application;
+
+namespace RenmeRa.Tests
+{
+    /// <summary>
+    /// The add-in as the host example joins it: a profile in memory, the module built and connected through the
+    /// stand-ins on an STA thread running a message loop, and the server stand-in on its own port. Dialogs that
+    /// the add-in opens are answered from <see cref="Answers"/> (default: the form's accept button, else OK) and
+    /// recorded in <see cref="Shown"/>.
+    /// </summary>
+    public sealed class AddinFixture : IDisposable
+    {
+        public const int Port = 18731;
+        public readonly string UserAddress = "user@example.com";
+        public readonly string DataFolder = Path.Combine(Path.GetTempPath(), "renmera-tests-" + Guid.NewGuid().ToString("N"));
+        public readonly Dictionary<Type, DialogResult> Answers = new Dictionary<Type, DialogResult>();
+        public readonly List<string> Shown = new List<string>();
+        public MapiProfile Profile { get; private set; }
+        public ApplicationClass App { get; private set; }
+        public AddinModule Addin { get; private set; }
+
+        readonly Thread _uiThread;
+        readonly Process _server;
+        Control _ui;
+
+        public AddinFixture()
+        {
+            Directory.CreateDirectory(DataFolder);
+            var exe = Path.Combine(Path.GetDirectoryName(typeof(AddinFixture).Assembly.Location), "CaltadexServer.exe");
+            _server = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" --port " + Port + " --data \"" + DataFolder + "\"")
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            _server.StandardOutput.ReadLine();
+
+            foreach (System.Configuration.SettingsProperty property in Settings.Default.Properties)
+                if (Settings.Default[property.Name] is string url && url.Contains("127.0.0.1:8731"))
+                    Settings.Default[property.Name] = url.Replace(":8731", ":" + Port);
+
+            Answers[typeof(Forms.Messages.Questions.CreateAddinAddressBookQuestion)] = DialogResult.Yes;
+            var started = new ManualResetEvent(false);
+            _uiThread = new Thread(() =>
+            {
+                _ui = new Control();
+                _ui.CreateControl();
+                var timer = new System.Windows.Forms.Timer { Interval = 100 };
+                timer.Tick += (s, e) => AnswerDialogs();
+                timer.Start();
+                started.Set();
+                Application.Run();
+            }) { IsBackground = true, Name = "Outlook UI" };
+            _uiThread.SetApartmentState(ApartmentState.STA);
+            _uiThread.Start();
+            started.WaitOne();
+
+            Ui(() =>
+            {
+                Profile = MapiProfile.Create(UserAddress);
+                App = new ApplicationClass(Profile);
+                Addin = new AddinModule();
+                Addin.Connect(App, 16);
+                Addin.StartupComplete();
+                App.RaiseStartup();
+            });
+            WaitFor(() => Addin.RegistrationManager != null && Addin.RegistrationManager.RegisterComplete, 30);
+        }
+
+        /// <summary>Runs on the UI thread and waits for it.</summary>
+        public void Ui(Action action) => _ui.Invoke(action);
+
+        public T Ui<T>(Func<T> func) => (T)_ui.Invoke(func);
+
+        /// <summary>Waits until the condition holds, letting the UI thread run; fails after the timeout.</summary>
+        public void WaitFor(Func<bool> condition, int seconds = 20)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!Ui(condition))
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Thread.Sleep(100);
+            }
+        }
+
+        /// <summary>What the valid-licence branch runs (RegistrationManager_OnLicenseStatusChanged): the feedback
+        /// manager, the mail analyzer and the add-in's operations. The analyzer is started as TurnCynevanOn does
+        /// behind its licence check.</summary>
+        public void StartBehindLicence()
+        {
+            Ui(() =>
+            {
+                if (Addin.MailAnalyzer == null)
+                {
+                    SetProperty(Addin, "FeedbackManager", new WCF.FeedbackManager());
+                    SetProperty(Addin, "MailAnalyzer", new Engine.MailAnalysis.MailAnalyzer(Addin.CynevanMailAnalyzerPath));
+                    Call(Addin, "StartAddinOperations");
+                }
+                Addin.MailAnalyzer.Start(false);
+            });
+        }
+
+        public static object Call(object target, string method, params object[] args) =>
+            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic,
+                null, args.Select(a => a.GetType()).ToArray(), null).Invoke(target, args);
+
+        public static void SetProperty(object target, string name, object value) =>
+            target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+
+        void AnswerDialogs()
+        {
+            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+            {
+                lock (Shown) Shown.Add(form.GetType().Name);
+                DialogResult result;
+                var answer = Answers.TryGetValue(form.GetType(), out result)
+                    ? (Action)(() => form.DialogResult = result)
+                    : form.AcceptButton != null ? (Action)form.AcceptButton.PerformClick : () => form.DialogResult = DialogResult.OK;
+                form.BeginInvoke(answer);
+            }
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                Ui(() =>
+                {
+                    App.Quit();
+                    Addin.BeginShutdown();
+                    Addin.Disconnect();
+                    Application.ExitThread();
+                });
+            }
+            finally
+            {
+                _server.Kill();
+            }
+        }
+    }
+
+    [CollectionDefinition("Addin")]
+    public class AddinCollection : ICollectionFixture<AddinFixture> { }
+}
