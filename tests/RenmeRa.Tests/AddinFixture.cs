@@ -22,7 +22,7 @@ namespace RenmeRa.Tests
     /// </summary>
     public sealed class AddinFixture : IDisposable
     {
-        public const int Port = 18731;
+        public static readonly int Port = int.Parse(Environment.GetEnvironmentVariable("RENMERA_TEST_PORT") ?? "18731");
         public readonly string UserAddress = "user@example.com";
         public readonly string DataFolder = Path.Combine(Path.GetTempPath(), "renmera-tests-" + Guid.NewGuid().ToString("N"));
         public readonly Dictionary<Type, DialogResult> Answers = new Dictionary<Type, DialogResult>();
@@ -94,7 +94,7 @@ namespace RenmeRa.Tests
         /// <summary>What the valid-licence branch runs (RegistrationManager_OnLicenseStatusChanged): the feedback
         /// manager, the mail analyzer and the add-in's operations. The analyzer is started as TurnCynevanOn does
         /// behind its licence check.</summary>
-        public void StartBehindLicence()
+        public void StartBehindLicence(bool startAnalyzer = true)
         {
             Ui(() =>
             {
@@ -104,9 +104,17 @@ namespace RenmeRa.Tests
                     SetProperty(Addin, "MailAnalyzer", new Engine.MailAnalysis.MailAnalyzer(Addin.CynevanMailAnalyzerPath));
                     Call(Addin, "StartAddinOperations");
                 }
-                Addin.MailAnalyzer.Start(false);
+                if (startAnalyzer)
+                    Addin.MailAnalyzer.Start(false);
             });
         }
+
+        /// <summary>Delivers a mail into the Inbox as Outlook does.</summary>
+        public MessageRecord Deliver(string from, string subject, string body) =>
+            Ui(() => Profile.DeliverMail(from, UserAddress, subject, body));
+
+        public static object Field(object target, string name) =>
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 
         public static object Call(object target, string method, params object[] args) =>
             target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic,
