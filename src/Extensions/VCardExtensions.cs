@@ -99,7 +99,8 @@ namespace RenmeRa.Extensions {
         /// </summary>
         public static bool HasNewEmailAddress(this vCard vcard, RDOContactItem contact) {
             try {
-                bool ret = !contact.HasEmailFromVCard(vcard);
+                bool ret = vcard.EmailAddresses.Any(e => !new[] { contact.Email1Address, contact.Email2Address, contact.Email3Address }
+                                                               .Contains(e.Address, StringComparer.CurrentCultureIgnoreCase));
 
                 return ret;
             }
@@ -198,8 +199,8 @@ namespace RenmeRa.Extensions {
         }
 
         /// <summary>
-        /// Collects values of extended types filtered by the "URL" radix; on failure returns
-        /// whatever was gathered before the exception rather than an empty collection.
+        /// Collects values of extended types filtered by the "URL" radix, plus the URL part of each
+        /// typed value "type:url"; on failure returns whatever was gathered before the exception.
         /// </summary>
         public static StringCollection ExtendedUrls(this vCard vcard) {
 
@@ -210,6 +211,7 @@ namespace RenmeRa.Extensions {
                 foreach(vCardExtendedType xurlxid in xurlxids) {
                     urls.Add(xurlxid.Value);
                 }
+                urls.AddRange(vcard.GetTypedUrls().Select(typedUrl => typedUrl.Identifier).ToArray());
             }
             catch(Exception e) {
                 AddinModule.CurrentInstance.LogActivityException(e);

@@ -78,6 +78,11 @@ namespace RenmeRa.Forms
 		/// </summary>
 		private void InitializeRdoSession()
 		{
+			// Mended: the event logger is made at MAPI logon, just before the session; a panel
+			// loaded before then binds the event list now.
+			if( _logEvents == null ) {
+				BindEventList();
+			}
 			RDOSession rdoSession = Addin.RdoSession;
 			if( rdoSession == _observedRdoSession ) {
 				return;

@@ -3,6 +3,7 @@
 // stand-in as Outlook would, runs the WinForms message loop on its STA main thread and reads typed commands from
 // standard input on another thread, running each on the UI thread.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -12,6 +13,7 @@ using AddinExpress.MSO;
 using Microsoft.Office.Interop.Outlook;
 using Microsoft.Office.Interop.Outlook.Mapi;
 using Application = System.Windows.Forms.Application;
+using Timer = System.Windows.Forms.Timer;
 
 namespace OutlookHost
 {
@@ -22,7 +24,7 @@ namespace OutlookHost
         static MapiProfile _profile;
         static ApplicationClass _app;
         static ADXAddinModule _module;
-        static Control _ui;
+        static readonly ConcurrentQueue<string> Commands = new ConcurrentQueue<string>();
 
         [STAThread]
         public static int Main(string[] args)
@@ -30,12 +32,14 @@ namespace OutlookHost
             var address = args.Length > 0 ? args[0] : "user@example.com";
             _profile = MapiProfile.Create(address);
             _app = new ApplicationClass(_profile);
-            _ui = new Control();
-            _ui.CreateControl();
+            // A timer takes the typed commands on the UI thread, also inside the message loop of a dialog that a
+            // command or the add-in opened.
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) => { string command; if (Commands.TryDequeue(out command)) Execute(command); };
+            timer.Start();
 
             Console.WriteLine("Outlook (host example) started for {0}", address);
             Console.WriteLine(Help);
-            // Commands run on this thread, also while the add-in shows a dialog during start-up.
             new Thread(ReadCommands) { IsBackground = true, Name = "host commands" }.Start();
             _module = new RenmeRa.AddinModule();
             _module.Connect(_app, 16);
@@ -50,19 +54,22 @@ namespace OutlookHost
             string line;
             while ((line = Console.ReadLine()) != null)
             {
-                var command = line.Trim();
-                if (command.Length == 0) continue;
-                try
-                {
-                    _ui.Invoke(new Action(() => Run(command)));
-                }
-                catch (System.Exception e)
-                {
-                    Console.WriteLine("error: {0}", e.InnerException?.Message ?? e.Message);
-                }
-                if (command == "quit") return;
+                if (line.Trim().Length > 0) Commands.Enqueue(line.Trim());
+                if (line.Trim() == "quit") return;
             }
-            _ui.BeginInvoke(new Action(() => Run("quit")));
+            Commands.Enqueue("quit");
+        }
+
+        static void Execute(string command)
+        {
+            try
+            {
+                Run(command);
+            }
+            catch (System.Exception e)
+            {
+                Console.WriteLine("error: {0}", e.InnerException?.Message ?? e.Message);
+            }
         }
 
         static void Run(string line)
@@ -95,7 +102,7 @@ namespace OutlookHost
                     break;
                 case "controls":
                     foreach (var c in _module.ListControls())
-                        Console.WriteLine("{0,-45} {1,-30} {2} {3}", c.Id, c.Caption, c.Enabled ? "enabled" : "disabled", c.Shown ? "visible" : "hidden");
+                        Console.WriteLine("{0,-50} {1,-30} {2} {3}", c.Name, c.Caption, c.Enabled ? "enabled" : "disabled", c.Shown ? "visible" : "hidden");
                     break;
                 case "click":
                     Console.WriteLine(_module.Click(arg) ? "clicked {0}" : "{0} is hidden or disabled", arg);

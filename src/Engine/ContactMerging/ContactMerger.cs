@@ -200,7 +200,7 @@ namespace RenmeRa.Engine.ContactMerging
 				contactChanged |= UnifiedMergeEmailAddress();
 
 				// The note, category, save and log event happen only when some step reported a
-				// change. This excludes the typed URL step, which always reports false.
+				// change.
 				if (contactChanged && !ContactDeleted)
 				{
 					AddCaltadexMentionIntoNotes();
@@ -576,14 +576,14 @@ namespace RenmeRa.Engine.ContactMerging
 						_contactItem.SetTypedUrl(typedUrl);
 						_cynevanMergeProperties.Add(new LogEventProperty(CynevanLogEventPropertyType.CynevanPropertyUserProperty, typedUrl.Identifier, typedUrl.Type));
 					}
+					// SetTypedUrl does not save: the change must reach Merge's save.
+					return true;
 				}
 			}
 			finally
 			{
 				TraceUtil.IndentLevel = oldIndentLevel;
 			}
-			// This always returns false, even after typed URLs were set, so this step alone never
-			// marks the contact as changed.
 			return false;
 		}
 
@@ -980,12 +980,11 @@ namespace RenmeRa.Engine.ContactMerging
 				}
 			}
 
-			foreach (vCardExtendedType extendedType in aVCard.ExtendedTypes.FilterWithTypeRadix("URL"))
+			// The type and the URL come from the value "type:url" (the name is just "X-URL"), as in
+			// UnifiedMergeTypedUrl.
+			foreach (TypedUrl typedUrl in aVCard.GetTypedUrls())
 			{
-				// The name is assumed to carry a six-character prefix ahead of the URL type; a
-				// shorter name throws ArgumentOutOfRangeException.
-				string property = extendedType.Name.Substring(6);
-				mergeProperties.Add(new LogEventProperty(CynevanLogEventPropertyType.CynevanPropertyUserProperty, (string) extendedType.Value, property));
+				mergeProperties.Add(new LogEventProperty(CynevanLogEventPropertyType.CynevanPropertyUserProperty, typedUrl.Identifier, typedUrl.Type));
 			}
 
 			foreach (vCardExtendedType extendedType in aVCard.ExtendedTypes.FilterWithTypeRadix("ID"))

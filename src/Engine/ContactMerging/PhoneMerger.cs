@@ -81,9 +81,10 @@ namespace RenmeRa.Engine.ContactMerging {
             // filter out international number tag from vCard
             if (!Properties.Settings.Default.AllowInternationalPhoneNumbers) {
               TraceUtil.TraceInformation("The user does not allow international phone numbers");
-              // ExtractPhoneNumber returns null when no country code split yields a valid number;
-              // the number is then kept unchanged.
-              PhoneNumber phoneInfo = ExtractPhoneNumber(number);
+              // ExtractPhoneNumber returns null when no country code split yields a valid number,
+              // and throws for a number it cannot read; either way the number is kept unchanged.
+              PhoneNumber phoneInfo = null;
+              try { phoneInfo = ExtractPhoneNumber(number); } catch (Exception e) when (e is NumberParseException || e is FormatException) { TraceUtil.TraceWarning(e); }
               if (phoneInfo != null) {
                 // NationalNumber is numeric, so leading zeros and formatting are dropped; for
                 // example "+41 44 123 45 67" becomes "441234567".
