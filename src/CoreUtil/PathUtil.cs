@@ -45,12 +45,14 @@ namespace RenmeRa.CoreUtil
 
             if (!IsUncPath (baseUrl))
             {
-                baseUrl = baseUrl.Replace (Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
-                relativeUrl = relativeUrl.Replace (Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+                // Mended: a URL takes '/' whatever the platform's separators (under Mono the
+                // alternate separator is '\', which turned URLs into backslashed paths).
+                baseUrl = baseUrl.Replace ('\\', '/');
+                relativeUrl = relativeUrl.Replace ('\\', '/');
 
-                if (!baseUrl.EndsWith (Convert.ToString (Path.AltDirectorySeparatorChar)))
+                if (!baseUrl.EndsWith ("/"))
                 {
-                    baseUrl += Path.AltDirectorySeparatorChar;
+                    baseUrl += '/';
                 }
             }
             else

@@ -633,6 +633,8 @@ namespace RenmeRa.Engine
             #region Traces
             catch (WebException ex)
             {
+                // An error answer keeps its connection until closed; the next posts would wait for it.
+                ex.Response?.Close();
                 switch (ex.Status)
                 {
                     case WebExceptionStatus.Timeout:

@@ -140,7 +140,10 @@ namespace RenmeRa.Forms
                 if (!DesignMode)
                 {
                     TraceUtil.TraceInformation("Loading UxTheme.dll");
-                    _hThemeModule = Win32NativeMethods.LoadLibrary("UxTheme.dll");
+                    // Mended: without the Win32 loader (Mono) there is no theme module, as when
+                    // UxTheme.dll is missing; the page is built all the same.
+                    try { _hThemeModule = Win32NativeMethods.LoadLibrary("UxTheme.dll"); }
+                    catch (Exception ex) when (ex is EntryPointNotFoundException || ex is DllNotFoundException) { }
                     if (_hThemeModule != IntPtr.Zero)
                     {
                         TraceUtil.TraceInformation("Library loaded");
@@ -892,6 +895,10 @@ namespace RenmeRa.Forms
 
                     Width = parentRc.Right;
                     Height = parentRc.Bottom;
+                }
+                catch (Exception ex) when (ex is EntryPointNotFoundException || ex is DllNotFoundException)
+                {
+                    // Mended: without user32 (Mono) the page keeps the size its host gives it.
                 }
                 finally
                 {

@@ -68,7 +68,11 @@ namespace CaltadexServer
                 else if (path.StartsWith("/installer/"))
                     Installer(path.Substring("/installer/".Length), response);
                 else
+                {
+                    // The unread body of a request would stay on the kept-alive connection and hold up the next one.
+                    request.InputStream.CopyTo(Stream.Null);
                     Answer(response, 404, "text/plain", "Not found");
+                }
             }
             catch (Exception ex)
             {

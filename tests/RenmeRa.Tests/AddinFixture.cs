@@ -42,6 +42,8 @@ namespace RenmeRa.Tests
             _server = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" --port " + Port + " --data \"" + DataFolder + "\"")
                 { UseShellExecute = false, RedirectStandardOutput = true });
             _server.StandardOutput.ReadLine();
+            // The server prints every request; unread, its output pipe fills and the server blocks.
+            new Thread(() => _server.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
 
             foreach (System.Configuration.SettingsProperty property in Settings.Default.Properties)
                 if (Settings.Default[property.Name] is string url && url.Contains("127.0.0.1:8731"))
@@ -72,7 +74,7 @@ namespace RenmeRa.Tests
                 Addin.StartupComplete();
                 App.RaiseStartup();
             });
-            WaitFor(() => Addin.RegistrationManager != null && Addin.RegistrationManager.RegisterComplete, 30);
+            WaitFor(() => Addin.RegistrationManager != null && Addin.RegistrationManager.RegisterComplete);
         }
 
         /// <summary>Runs on the UI thread and waits for it.</summary>
@@ -81,7 +83,8 @@ namespace RenmeRa.Tests
         public T Ui<T>(Func<T> func) => (T)_ui.Invoke(func);
 
         /// <summary>Waits until the condition holds, letting the UI thread run; fails after the timeout.</summary>
-        public void WaitFor(Func<bool> condition, int seconds = 20)
+        /// <remarks>Under Mono a call to the server now and then waits out the client's one-minute timeout.</remarks>
+        public void WaitFor(Func<bool> condition, int seconds = 90)
         {
             var end = DateTime.Now.AddSeconds(seconds);
             while (!Ui(condition))
@@ -104,6 +107,8 @@ namespace RenmeRa.Tests
                     SetProperty(Addin, "MailAnalyzer", new Engine.MailAnalysis.MailAnalyzer(Addin.CynevanMailAnalyzerPath));
                     Call(Addin, "StartAddinOperations");
                 }
+                // A refusal seen by an earlier test disabled the buttons that the operations' start enabled.
+                Call(Addin, "Enable_CommandButtons_TurnOnOff");
                 if (startAnalyzer)
                     Addin.MailAnalyzer.Start(false);
             });

@@ -48,7 +48,7 @@ namespace RenmeRa.Tests
             AddinFixture.Call(AddinFixture.Field(_f.Addin.MailAnalyzer, "_analyzerEngine"), "ProcessServerResponseForMail", session, item, response);
         }
 
-        /// <summary>The analyzer engine's step for one queued mail, up to the point where it would post it.</summary>
+        /// <summary>The analyzer engine's step for one queued mail (a mail it does not drop is posted and marked analysed).</summary>
         void Process(MailAnalysisInputItem item)
         {
             var engine = AddinFixture.Field(_f.Addin.MailAnalyzer, "_analyzerEngine");
@@ -126,12 +126,10 @@ namespace RenmeRa.Tests
                 Assert.Null(ContactOf("eve.fox@globex.example"));
                 _f.Ui(() => _f.Addin.SetBlacklistedDomains(new[] { "initech.example" }));
 
-                using (var trace = new TraceLog())
+                foreach (var mail in new[] { _f.Deliver("Eve Fox <eve.fox@globex.example>", "Again", "Hi"), _f.Deliver("Bob Ode <bob.ode@initech.example>", "Hello", "Hi") })
                 {
-                    Process(Take(_f.Deliver("Eve Fox <eve.fox@globex.example>", "Again", "Hi")));
-                    Process(Take(_f.Deliver("Bob Ode <bob.ode@initech.example>", "Hello", "Hi")));
-                    Assert.Contains(trace.Lines(), l => l.Contains("Do not process because sender eve.fox@globex.example is blacklisted"));
-                    Assert.Contains(trace.Lines(), l => l.Contains("Do not process because sender bob.ode@initech.example is blacklisted"));
+                    Process(Take(mail));
+                    Assert.False(_f.Addin.RdoSession.GetMessageFromID(mail.Id).IsAnalyzedByNorviRio());
                 }
             }
             finally

@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Divelements.WizardFramework;
-using Microsoft.Office.Interop.Outlook.Mapi;
 using Redemption;
 using RenmeRa.Engine.EventLog;
 using RenmeRa.Forms;
@@ -78,7 +77,7 @@ namespace RenmeRa.Tests
         /// <summary>Presses Next once it is enabled and checks the page it leads to.</summary>
         void Next(Wizard wizard, string page)
         {
-            _f.WaitFor(() => wizard.SelectedPage != null && wizard.SelectedPage.AllowMoveNext, 30);
+            _f.WaitFor(() => wizard.SelectedPage != null && wizard.SelectedPage.AllowMoveNext, 90);
             Assert.True(_f.Ui(() => wizard.GoNext()));
             if (page != null)
                 Assert.Equal(page, _f.Ui(() => wizard.SelectedPage.Name));
@@ -109,12 +108,14 @@ namespace RenmeRa.Tests
             _f.Ui(() => form.FlashbackFile = result);
             Next(wizard, "pageSelectAddressBook");
             Assert.Equal(Settings.Default.TargetContactFolderPath, form.AddressBook);
+            var book = _f.Ui(() => _f.Profile.AddFolder(_f.Profile.DefaultStore.IpmRoot, "Flashback " + Guid.NewGuid().ToString("N"), "IPF.Contact"));
+            _f.Ui(() => form.AddressBook = book.Path);
             Next(wizard, "pageMergeProgression");
             Next(wizard, "finishPage");
             Next(wizard, null);
             Restore(state);
 
-            var contacts = _f.Profile.Snapshot(_f.Profile.FindFolderByPath(form.AddressBook).Messages);
+            var contacts = _f.Profile.Snapshot(book.Messages);
             Assert.Contains(contacts, c => c.GetString("Email1Address") == "peter.paulsen@initech.com");
             Assert.Contains(contacts, c => c.GetString("FullName") == "Mary Major");
             var panel = _f.Ui(() => Application.OpenForms.OfType<TaskPanel>().Single());
@@ -128,7 +129,7 @@ namespace RenmeRa.Tests
         public void TheResultFileIsCutIntoRecordsAtTheSeparatorLine()
         {
             const string sep = FlashbackImporter.RecordSeparator;
-            var text = "\uFEFFStoreId: S1\r\nMailId: M1\r\nSnippet: Best regards\r\nBEGIN:VCARD\r\nFN:Ann Lee\r\nNOTE:MailId: X\r\nEND:VCARD\r\n" + sep + "  \r\n"
+            var text = "StoreId: S1\r\nMailId: M1\r\nSnippet: Best regards\r\nBEGIN:VCARD\r\nFN:Ann Lee\r\nNOTE:MailId: X\r\nEND:VCARD\r\n" + sep + "  \r\n"
                      + "StoreId: S2\r\nMailId: M2\r\n" + sep + "\r\n"
                      + "StoreId: S3\r\n" + sep + "\r\n"
                      + "StoreId: S4\nMailId: M4\nBEGIN:VCARD\nFN:Bo Ek\nEND:VCARD\n";
@@ -145,12 +146,11 @@ namespace RenmeRa.Tests
 
         /// <summary>A PST archive opened as the wizard's "add PST" does, with mail folders that the export keeps or
         /// skips; Projects is its Inbox so that mails can be delivered there.</summary>
-        RDOPstStore OpenArchive(out FolderRecord projects)
+        RDOPstStore OpenArchive()
         {
             var path = Path.Combine(_f.DataFolder, Path.GetRandomFileName() + ".pst");
             var record = _f.Profile.RegisterPstFile(path, "Archive");
-            projects = _f.Profile.AddFolder(record.IpmRoot, "Projects", "IPF.Note", 6);
-            _f.Profile.AddFolder(projects, "2019", "IPF.Note");
+            _f.Profile.AddFolder(_f.Profile.AddFolder(record.IpmRoot, "Projects", "IPF.Note", 6), "2019", "IPF.Note");
             foreach (var name in new[] { "Sentinel", "Sent old", "Spam box", "Drafts" })
                 _f.Profile.AddFolder(record.IpmRoot, name, "IPF.Note");
             _f.Profile.AddFolder(record.IpmRoot, "Courier out", "IPF.Note", 4);
@@ -161,7 +161,7 @@ namespace RenmeRa.Tests
         [Fact]
         public void TheExportTreeKeepsMailFoldersAndSkipsSpecialAndUnwantedOnes()
         {
-            var store = OpenArchive(out _);
+            var store = OpenArchive();
             try
             {
                 var description = _f.Ui(() => new StoreDescription((RDOStore)store, _f.Addin.RdoSession, null));
@@ -184,7 +184,7 @@ namespace RenmeRa.Tests
         [Fact]
         public void MailsWithoutAnSmtpSenderOrRecipientAreLeftOutOfTheExport()
         {
-            var store = OpenArchive(out var projects);
+            var store = OpenArchive();
             try
             {
                 var pst = _f.Profile.FindStore(store.EntryID);

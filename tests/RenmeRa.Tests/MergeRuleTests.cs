@@ -19,11 +19,18 @@ namespace RenmeRa.Tests
     /// delivered and taken from the analyzer's queue, the server's reply carries the vCard, the contact is found or
     /// created by ContactRetriever in the target folder and merged by ContactMerger.</summary>
     [Collection("Addin")]
-    public class MergeRuleTests
+    public class MergeRuleTests : IDisposable
     {
         readonly AddinFixture _f;
         readonly string _id = Guid.NewGuid().ToString("N").Substring(0, 6);
         public MergeRuleTests(AddinFixture f) { _f = f; f.StartBehindLicence(startAnalyzer: false); }
+
+        /// <summary>Deletes this test's contacts, so the target folder holds only the others' (MailJobTests counts them).</summary>
+        public void Dispose()
+        {
+            foreach (var m in _f.Profile.Snapshot(Folder.Messages).Where(m => ((m.GetString("Email1Address") ?? "") + m.GetString("FullName")).Contains(_id)))
+                _f.Addin.RdoSession.GetMessageFromID(m.Id).Delete();
+        }
 
         string Sender => "jd" + _id + "@acme.example";
         string Name => "N:Doe" + _id + ";John";
@@ -35,7 +42,7 @@ namespace RenmeRa.Tests
         /// <summary>Delivers a mail of the sender, takes it from the queue and processes the server's reply.</summary>
         MessageRecord Process(params string[] lines) { Send(lines); return Contact(); }
 
-        void Send(params string[] lines)
+        MessageRecord Send(params string[] lines)
         {
             var mail = _f.Deliver("John Doe <" + Sender + ">", "Hi", "Hello");
             var queue = (BlockingCollection<MailAnalysisInputItem>)AddinFixture.Field(_f.Addin.MailAnalyzer, "_input");
@@ -43,6 +50,7 @@ namespace RenmeRa.Tests
             MailAnalysisInputItem item;
             do item = queue.Take(); while (item.EntryId != mail.Id);
             AddinFixture.Call(Engine, "ProcessServerResponseForMail", _f.Addin.RdoSession, item, Reply(lines));
+            return mail;
         }
 
         MessageRecord Contact() => _f.Profile.Snapshot(Folder.Messages).SingleOrDefault(m => m.GetString("Email1Address") == Sender);
@@ -53,6 +61,26 @@ namespace RenmeRa.Tests
         {
             var args = new object[] { Reply(lines), "id", null };
             return (vCard)Engine.GetType().GetMethod("GetResponseVCard", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Engine, args);
+        }
+
+        [Fact]
+        public void ANameAndAnEmailAloneCreateNoContactButTheMailIsMarkedAnalyzed()
+        {
+            var mail = Send(Name, "EMAIL:" + Sender);
+            Assert.Null(Contact());
+            Assert.NotNull(mail.FindUserProperty(MailItemExtensions.CynevanMailPropertyAnalyzed));
+        }
+
+        [Fact]
+        public void TheLoggedEventKeepsTheContactAsOutlooksVCardAndReadsItBack()
+        {
+            Process(Name, "TEL;TYPE=WORK:+1 212 555 0100", "ADR;TYPE=WORK:;;1 Main St;Springfield;;;", "EMAIL:a" + _id + "@acme.example");
+            var logEvent = _f.Addin.EventLogger.Events.Single(e => !e.IsAmbiguity && e.SenderAddress == Sender);
+            var card = logEvent.VCard;
+            Assert.Equal(new[] { "Doe" + _id, "John" }, new[] { card.FamilyName, card.GivenName });
+            Assert.Equal(new[] { Sender, "a" + _id + "@acme.example" }, logEvent.AddressesInVCard);
+            Assert.Equal("+1 212 555 0100", card.Phones.Single(p => p.PhoneType.HasFlag(vCardPhoneTypes.Work)).FullNumber);
+            Assert.Equal("1 Main St", card.DeliveryAddresses.Single(a => a.AddressType == vCardDeliveryAddressTypes.Work).Street);
         }
 
         [Fact]

@@ -1598,8 +1598,8 @@ namespace RenmeRa.Engine.MailAnalysis
                     }
                     else
                     {
-                        // New items start with 0 retries.
-                        _input.Add(new MailAnalysisInputItem(mailItemPersistentReference, 0));
+                        // New items start with 0 retries; a requeued item keeps its own count.
+                        _input.Add(mailItemPersistentReference as MailAnalysisInputItem ?? new MailAnalysisInputItem(mailItemPersistentReference, 0));
                     }
                 }
             }
