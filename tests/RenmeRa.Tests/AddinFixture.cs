@@ -35,8 +35,22 @@ namespace RenmeRa.Tests
         readonly Process _server;
         Control _ui;
 
+        /// <summary>The add-in already started in this run; a later collection's fixture shares it.</summary>
+        static AddinFixture _started;
+
+        /// <summary>Set when the quit test will run after the other collections: they leave the add-in to it.</summary>
+        public static bool LeaveToQuit;
+
         public AddinFixture()
         {
+            if (_started != null)
+            {
+                DataFolder = _started.DataFolder; Answers = _started.Answers; Shown = _started.Shown;
+                Profile = _started.Profile; App = _started.App; Addin = _started.Addin;
+                _uiThread = _started._uiThread; _server = _started._server; _ui = _started._ui;
+                return;
+            }
+            _started = this;
             Directory.CreateDirectory(DataFolder);
             var exe = Path.Combine(Path.GetDirectoryName(typeof(AddinFixture).Assembly.Location), "CaltadexServer.exe");
             _server = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" --port " + Port + " --data \"" + DataFolder + "\"")
@@ -143,6 +157,11 @@ namespace RenmeRa.Tests
 
         public void Dispose()
         {
+            if (LeaveToQuit)
+            {
+                LeaveToQuit = false;
+                return;
+            }
             try
             {
                 Ui(() =>
