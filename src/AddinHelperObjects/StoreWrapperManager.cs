@@ -179,38 +179,23 @@ namespace RenmeRa.AddinHelperObjects
         /// </summary>
         public void StartProcessingStoreEvents()
         {
-            var indentLevel = TraceUtil.IndentLevel;
-            try
-            {
-                TraceUtil.TraceInformation("Start processing events of {0} stores", _storeWrappers.Count);
-                TraceUtil.Indent();
-                lock (_lock)
-                {
-                    foreach (var storeWrapper in _storeWrappers)
-                    {
-                        try
-                        {
-                            storeWrapper.StartMonitoring();
-                        }
-                        catch (Exception exception)
-                        {
-                            _addin.LogActivityException(exception);
-                        }
-                    }
-                }
-            }
-            finally
-            {
-                TraceUtil.IndentLevel = indentLevel;
-            }
+            OnEveryStore("Start processing events of {0} stores", storeWrapper => storeWrapper.StartMonitoring());
         }
 
         public void EndProcessingStoreEvents()
         {
+            OnEveryStore("End processing events of {0} stores", storeWrapper => storeWrapper.EndMonitoring());
+        }
+
+        /// <summary>
+        /// A store that fails is logged; the others still get the action.
+        /// </summary>
+        private void OnEveryStore(string trace, Action<StoreWrapper> action)
+        {
             var indentLevel = TraceUtil.IndentLevel;
             try
             {
-                TraceUtil.TraceInformation("End processing events of {0} stores", _storeWrappers.Count);
+                TraceUtil.TraceInformation(trace, _storeWrappers.Count);
                 TraceUtil.Indent();
                 lock (_lock)
                 {
@@ -218,7 +203,7 @@ namespace RenmeRa.AddinHelperObjects
                     {
                         try
                         {
-                            storeWrapper.EndMonitoring();
+                            action(storeWrapper);
                         }
                         catch (Exception exception)
                         {

@@ -132,6 +132,22 @@ namespace RenmeRa.Tests
         public MessageRecord Deliver(string from, string subject, string body) =>
             Ui(() => Profile.DeliverMail(from, UserAddress, subject, body));
 
+        /// <summary>The analyzer's input queue, where the Inbox monitor puts new mail.</summary>
+        public System.Collections.Concurrent.BlockingCollection<Engine.MailAnalysis.MailAnalysisInputItem> Queue =>
+            (System.Collections.Concurrent.BlockingCollection<Engine.MailAnalysis.MailAnalysisInputItem>)Field(Addin.MailAnalyzer, "_input");
+
+        /// <summary>The store wrapper queues the delivered mail; behind the access-token check, the mail is posted to
+        /// the server as the analyzer engine posts it, and its reply is processed by the engine.</summary>
+        public void Analyze(MessageRecord mail)
+        {
+            WaitFor(() => Queue.Any(i => i.EntryId == mail.Id));
+            var item = Queue.First(i => i.EntryId == mail.Id);
+            var session = Addin.RdoSession;
+            var response = new Engine.PostSubmitter(Addin.ServerUrl, "", "", "",
+                Extensions.MailItemExtensions.GetMailSourceParameters(session.GetMessageFromID(mail.Id))).SynchronousPost();
+            Call(Field(Addin.MailAnalyzer, "_analyzerEngine"), "ProcessServerResponseForMail", session, item, response);
+        }
+
         public static object Field(object target, string name) =>
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 

@@ -27,25 +27,13 @@ namespace RenmeRa.Tests
         static string Signature(string name, string address) =>
             "\r\n\r\nBest regards,\r\n" + name + "\r\nACME Corporation\r\nPhone: +1 212 555 0142\r\n" + address;
 
-        BlockingCollection<MailAnalysisInputItem> Queue =>
-            (BlockingCollection<MailAnalysisInputItem>)AddinFixture.Field(_f.Addin.MailAnalyzer, "_input");
-
         /// <summary>Takes the mail's item off the analysis queue (where the Inbox monitor puts new mail).</summary>
         MailAnalysisInputItem Take(MessageRecord mail)
         {
-            _f.WaitFor(() => Queue.Any(i => i.EntryId == mail.Id));
+            _f.WaitFor(() => _f.Queue.Any(i => i.EntryId == mail.Id));
             MailAnalysisInputItem item;
-            do item = Queue.Take(); while (item.EntryId != mail.Id);
+            do item = _f.Queue.Take(); while (item.EntryId != mail.Id);
             return item;
-        }
-
-        /// <summary>Behind the access-token check: posts the mail as the engine does and processes the reply.</summary>
-        void Analyze(MessageRecord mail)
-        {
-            var item = Take(mail);
-            var session = _f.Addin.RdoSession;
-            var response = new PostSubmitter(_f.Addin.ServerUrl, "", "", "", session.GetMessageFromID(mail.Id).GetMailSourceParameters()).SynchronousPost();
-            AddinFixture.Call(AddinFixture.Field(_f.Addin.MailAnalyzer, "_analyzerEngine"), "ProcessServerResponseForMail", session, item, response);
         }
 
         /// <summary>The analyzer engine's step for one queued mail (a mail it does not drop is posted and marked analysed).</summary>
@@ -80,7 +68,7 @@ namespace RenmeRa.Tests
             Assert.False(_f.Ui(() => _f.Addin.Click("_adxRibbonButtonExtractSignature")));
             Raise("_adxCommandBarButtonMailItemExtractSignature");
 
-            Assert.Equal(new[] { first.Id, second.Id }, Queue.Select(i => i.EntryId).Where(id => id == first.Id || id == second.Id));
+            Assert.Equal(new[] { first.Id, second.Id }, _f.Queue.Select(i => i.EntryId).Where(id => id == first.Id || id == second.Id));
             Take(first); Take(second);
         }
 
@@ -88,7 +76,7 @@ namespace RenmeRa.Tests
         public void OpenContactOfAMailAndSourceMailOfAContact()
         {
             var mail = _f.Deliver("Carl Moe <carl.moe@acme.example>", "Offer", "Hi," + Signature("Carl Moe", "carl.moe@acme.example"));
-            Analyze(mail);
+            _f.Analyze(mail);
             var contact = ContactOf("carl.moe@acme.example");
 
             _f.Ui(() => _f.App.Explorer.Select(mail));
@@ -104,7 +92,7 @@ namespace RenmeRa.Tests
         public void ReportingAnUndetectedSignatureSendsFeedbackToTheServer()
         {
             var mail = _f.Deliver("Dora Kim <dora.kim@acme.example>", "Note", "Thanks, see you.");
-            Analyze(mail);
+            _f.Analyze(mail);
             _f.Ui(() => _f.App.Explorer.Select(mail));
             using (var trace = new TraceLog())
             {
@@ -119,7 +107,7 @@ namespace RenmeRa.Tests
             string addresses = Settings.Default.BlackListedAddresses, domains = Settings.Default.BlackListedDomains;
             try
             {
-                Analyze(_f.Deliver("Eve Fox <eve.fox@globex.example>", "Hi", "Hi," + Signature("Eve Fox", "eve.fox@globex.example")));
+                _f.Analyze(_f.Deliver("Eve Fox <eve.fox@globex.example>", "Hi", "Hi," + Signature("Eve Fox", "eve.fox@globex.example")));
                 _f.Ui(() => _f.App.Explorer.Select(ContactOf("eve.fox@globex.example")));
                 Assert.True(_f.Ui(() => _f.Addin.Click("_adxRibbonButton_AddToBlacklist")));
                 Assert.Contains("eve.fox@globex.example", _f.Addin.BlacklistedAddresses);
