@@ -174,10 +174,14 @@ namespace AddinExpress.MSO
             return true;
         }
 
-        /// <summary>Every control of the toolbars, context menus, ribbon and backstage, containers first.</summary>
+        /// <summary>Every control of the toolbars, context menus, ribbon and backstage, containers first; each context
+        /// menu as it would show for the explorer's selection.</summary>
         public IList<ADXControlInfo> ListControls()
         {
-            return Tree().Select(Describe).ToList();
+            var nodes = Tree();
+            foreach (var root in nodes.Where(n => n.Parent == null && (n.Control is ADXContextMenu || n.Control is ADXRibbonContextMenu)))
+                PrepareMenu(root, ContextOf(root), nodes);
+            return nodes.Select(Describe).ToList();
         }
 
         /// <summary>Creates the Options page named by PageType, for the host's Options dialog.</summary>

@@ -93,7 +93,7 @@ namespace Microsoft.Office.Interop.Outlook
         /// <summary>Host: answers PickFolder in place of the dialog (tests); null shows the dialog.</summary>
         public Func<MAPIFolder> FolderPicker { get; set; }
 
-        /// <summary>Outlook's "Select Folder" dialog over the profile's folders; null when cancelled.</summary>
+        /// <summary>Outlook's "Select Folder" dialog over the profile's folders, opened on the explorer's folder; null when cancelled.</summary>
         public MAPIFolder PickFolder()
         {
             if (FolderPicker != null) return FolderPicker();
@@ -104,6 +104,7 @@ namespace Microsoft.Office.Interop.Outlook
                 {
                     var node = nodes.Add(f.Name);
                     node.Tag = f;
+                    if (f == _app.Explorer.CurrentFolder) tree.SelectedNode = node;
                     foreach (var c in P.Snapshot(f.Children)) Add(node.Nodes, c);
                 }
                 foreach (var s in P.MountedStores()) Add(tree.Nodes, s.IpmRoot);
@@ -112,7 +113,10 @@ namespace Microsoft.Office.Interop.Outlook
                 var cancel = new System.Windows.Forms.Button { Text = "Cancel", DialogResult = System.Windows.Forms.DialogResult.Cancel, Dock = System.Windows.Forms.DockStyle.Bottom };
                 form.Controls.AddRange(new System.Windows.Forms.Control[] { tree, ok, cancel });
                 form.AcceptButton = ok; form.CancelButton = cancel;
-                return form.ShowDialog() == System.Windows.Forms.DialogResult.OK && tree.SelectedNode?.Tag is FolderRecord picked ? new MAPIFolderClass(_app, picked) : null;
+                // Under Mono the tree's selection is gone once the dialog has closed: it is taken when OK is pressed.
+                FolderRecord picked = null;
+                ok.Click += (s, e) => picked = tree.SelectedNode?.Tag as FolderRecord;
+                return form.ShowDialog() == System.Windows.Forms.DialogResult.OK && picked != null ? new MAPIFolderClass(_app, picked) : null;
             }
         }
     }
@@ -120,20 +124,25 @@ namespace Microsoft.Office.Interop.Outlook
     public class ExplorerClass : Explorer
     {
         readonly ApplicationClass _app;
-        List<MessageRecord> _selection = new List<MessageRecord>();
+        List<object> _selection = new List<object>();
         internal ExplorerClass(ApplicationClass app) { _app = app; }
 
-        public Selection Selection => new SelectionClass(_app.Profile.Snapshot(_selection).Select(_app.ItemView).ToList());
+        public Selection Selection => new SelectionClass(_app.Profile.Snapshot(_selection)
+            .Select(o => o is FolderRecord f ? new MAPIFolderClass(_app, f) : _app.ItemView((MessageRecord)o)).ToList());
 
-        /// <summary>Host: selects the items of a folder by their 1-based positions.</summary>
+        /// <summary>Host: selects the items of a folder by their 1-based positions, or with none the folder itself.</summary>
         public void Select(string folderPath, params int[] positions)
         {
-            var items = _app.Profile.Snapshot(_app.Profile.FindFolderByPath(folderPath).Messages);
-            Select(positions.Select(i => items[i - 1]).ToArray());
+            var folder = _app.Profile.FindFolderByPath(folderPath);
+            var items = _app.Profile.Snapshot(folder.Messages);
+            _selection = positions.Length == 0 ? new List<object> { folder } : positions.Select(i => (object)items[i - 1]).ToList();
         }
 
+        /// <summary>The folder the explorer shows: the selected folder, or the folder of the selected items.</summary>
+        internal FolderRecord CurrentFolder => _selection.Select(o => o as FolderRecord ?? ((MessageRecord)o).Folder).FirstOrDefault();
+
         /// <summary>Host: selects these items (none clears the selection).</summary>
-        public void Select(params MessageRecord[] items) { _selection = items.ToList(); }
+        public void Select(params MessageRecord[] items) { _selection = items.ToList<object>(); }
     }
 
     public class SelectionClass : Selection

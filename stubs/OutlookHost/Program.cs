@@ -19,7 +19,7 @@ namespace OutlookHost
 {
     public static class Program
     {
-        const string Help = "commands: mail FILE | folders | items PATH | show PATH N | select PATH N... | controls | click ID | set ID VALUE | options | forms | press FORM BUTTON | sync | quit";
+        const string Help = "commands: mail FILE | folders | items PATH | show PATH N | select PATH [N...] | controls | click ID | set ID VALUE | options | forms | press FORM BUTTON | sync | quit";
 
         static MapiProfile _profile;
         static ApplicationClass _app;
@@ -33,9 +33,11 @@ namespace OutlookHost
             _profile = MapiProfile.Create(address);
             _app = new ApplicationClass(_profile);
             // A timer takes the typed commands on the UI thread, also inside the message loop of a dialog that a
-            // command or the add-in opened.
+            // command or the add-in opened. Each command is posted rather than run in the tick, which Mono does not
+            // raise again until the handler returns (a command may open a dialog).
             var timer = new Timer { Interval = 100 };
-            timer.Tick += (s, e) => { string command; if (Commands.TryDequeue(out command)) Execute(command); };
+            var ui = new WindowsFormsSynchronizationContext();
+            timer.Tick += (s, e) => { string command; if (Commands.TryDequeue(out command)) ui.Post(c => Execute((string)c), command); };
             timer.Start();
 
             Console.WriteLine("Outlook (host example) started for {0}", address);
@@ -98,7 +100,7 @@ namespace OutlookHost
                 case "select":
                     var words = arg.Split(' ');
                     _app.Explorer.Select(words[0], words.Skip(1).Select(int.Parse).ToArray());
-                    Console.WriteLine("{0} item(s) selected", words.Length - 1);
+                    Console.WriteLine(words.Length > 1 ? "{0} item(s) selected" : "folder {1} selected", words.Length - 1, words[0]);
                     break;
                 case "controls":
                     foreach (var c in _module.ListControls())
