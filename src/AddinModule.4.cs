@@ -33,8 +33,8 @@ namespace RenmeRa {
                 using (new TraceIndentLevel()) {
                     try {
                         TraceUtil.TraceInformation("Saving EventLogger and MailAnalyzer queue");
-                        // Either component may not be created yet (MailAnalyzer is only built once
-                        // a valid licence is reported), so each one is saved only when it exists.
+                        // Either component may not be created yet (both are built at MAPI logon),
+                        // so each one is saved only when it exists.
                         if (EventLogger != null) {
                             EventLogger.Save();
                         }

@@ -73,7 +73,7 @@ namespace RenmeRa
         }
 
         /// <summary>
-        /// The Outlook profile is known: its data folder, the event logger and its save thread,
+        /// The Outlook profile is known: its data folder, the event logger, the saved analysis queue and their save thread,
         /// then the Redemption session, which goes on to the MAPI layer and the registration.
         /// </summary>
         private void OnMapiLogonComplete(object sender, EventArgs e)
@@ -86,6 +86,7 @@ namespace RenmeRa
                 TraceUtil.TraceInformation("MAPI logon complete");
                 RegisterFirstProfileUse();
                 Initialize_EventLogger();
+                Initialize_MailAnalyzer();
                 _saveInformationThread?.Start();
                 InitializeRedemptionSession();
             }
@@ -193,7 +194,7 @@ namespace RenmeRa
 
         /// <summary>
         /// The mirror of <see cref="OnDeactivateNetworkAvailability"/>: a new session, the MAPI
-        /// layer again, the store events and the analyzer when it was on.
+        /// layer again, the store events, the send/receive follower and the analyzer when it was on.
         /// </summary>
         private void OnReactivateNetworkAvailability()
         {
@@ -219,6 +220,8 @@ namespace RenmeRa
                     if (!Mapi_Initialize())
                         return;
 
+                    if (AddinOperationsStarted && SynchronisationManager == null)
+                        SynchronisationManager = new SynchronisationManager();
                     Flashback_EnableCommandButtons();
                     if (IsCynevanOn && RegistrationManager != null && RegistrationManager.HasValidLicenseStatus)
                         MailAnalyzer.Start(false);
@@ -236,8 +239,8 @@ namespace RenmeRa
         }
 
         /// <summary>
-        /// Lets the user pick a folder in Outlook's folder picker. Only a folder where contacts can
-        /// be created is accepted; the caller saves the path.
+        /// Lets the user pick a folder in Outlook's folder picker. Only a valid contact folder where
+        /// contacts can be created is accepted; the caller saves the path.
         /// </summary>
         public bool SelectTargetContactFolder(out string folderPath)
         {
@@ -250,7 +253,10 @@ namespace RenmeRa
 
                 var path = folder.FolderPath;
                 SafeMarshal.ReleaseComObject(folder);
-                if (!RdoSession.CanCreateContactItemInFolder(path))
+                bool valid;
+                using (var rdoFolder = new FolderComWrapper(RdoSession.GetFolderFromPath(path)))
+                    valid = RdoSession.CanCreateContactItemInFolder(path) && rdoFolder.Folder.IsValidTargetContactFolder(SessionWrapper);
+                if (!valid)
                 {
                     using (var message = new CannotCreateContactsInThisFolderWarning(path))
                     {

@@ -640,6 +640,7 @@ namespace RenmeRa
             this._adxFolderContextMenuButtonExtractSignature.ImageTransparentColor = System.Drawing.Color.Transparent;
             ((AddinExpress.MSO.ADXCommandBarControl)(this._adxFolderContextMenuButtonExtractSignature)).Temporary = true;
             ((AddinExpress.MSO.ADXCommandBarControl)(this._adxFolderContextMenuButtonExtractSignature)).UpdateCounter = 6;
+            this._adxFolderContextMenuButtonExtractSignature.Click += new AddinExpress.MSO.ADXClick_EventHandler(this.OnClickExtractContact);
 
             // 
             // _adxRibbonItem1

@@ -999,12 +999,12 @@ namespace RenmeRa
 				var showButtonCount = 0;
 				if (CanShowHistoRecall)
 				{
-					_adxCommandBarButtonMailItemExtractSignature.Visible = true;
+					_adxFolderContextMenuButtonExtractSignature.Visible = true;
 					showButtonCount++;
 				}
 				else
 				{
-					_adxCommandBarButtonMailItemExtractSignature.Visible = false;
+					_adxFolderContextMenuButtonExtractSignature.Visible = false;
 				}
 
 				// A missing-signature report applies to a mail, never to a folder, so this entry
