@@ -82,7 +82,7 @@ namespace RenmeRa.WCF
         }
 
         /// <summary>
-        /// Closes the client, which lets calls already started finish; a faulted client is aborted.
+        /// Closes the client once the calls already started have completed; a faulted client is aborted.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
@@ -93,10 +93,7 @@ namespace RenmeRa.WCF
                 return;
             try
             {
-                if (_outlookClient.State == CommunicationState.Faulted)
-                    _outlookClient.Abort();
-                else
-                    _outlookClient.Close();
+                _outlookClient.CloseWhenCallsComplete();
             }
             catch (Exception exception)
             {

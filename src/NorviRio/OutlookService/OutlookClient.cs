@@ -477,7 +477,7 @@ namespace RenmeRa.NorviRio.OutlookService {
             if ((this.oncheckVersion3CompletedDelegate == null)) {
                 this.oncheckVersion3CompletedDelegate = new System.Threading.SendOrPostCallback(this.OncheckVersion3Completed);
             }
-            base.InvokeAsync(this.onBegincheckVersion3Delegate, new object[] {
+            this.InvokeAsync(this.onBegincheckVersion3Delegate, new object[] {
                         addinVersion,
                         clientVersion,
                         osVersion,
@@ -535,7 +535,7 @@ namespace RenmeRa.NorviRio.OutlookService {
             if ((this.onregister4CompletedDelegate == null)) {
                 this.onregister4CompletedDelegate = new System.Threading.SendOrPostCallback(this.Onregister4Completed);
             }
-            base.InvokeAsync(this.onBeginregister4Delegate, new object[] {
+            this.InvokeAsync(this.onBeginregister4Delegate, new object[] {
                         mailAddress,
                         serialNumber,
                         addinVersion,
@@ -595,7 +595,7 @@ namespace RenmeRa.NorviRio.OutlookService {
             if ((this.onregister3CompletedDelegate == null)) {
                 this.onregister3CompletedDelegate = new System.Threading.SendOrPostCallback(this.Onregister3Completed);
             }
-            base.InvokeAsync(this.onBeginregister3Delegate, new object[] {
+            this.InvokeAsync(this.onBeginregister3Delegate, new object[] {
                         mailAddress,
                         serialNumber,
                         addinVersion,
@@ -654,7 +654,7 @@ namespace RenmeRa.NorviRio.OutlookService {
             if ((this.onregister2CompletedDelegate == null)) {
                 this.onregister2CompletedDelegate = new System.Threading.SendOrPostCallback(this.Onregister2Completed);
             }
-            base.InvokeAsync(this.onBeginregister2Delegate, new object[] {
+            this.InvokeAsync(this.onBeginregister2Delegate, new object[] {
                         mailAddress,
                         serialNumber,
                         outlookVersion,
@@ -712,7 +712,7 @@ namespace RenmeRa.NorviRio.OutlookService {
             if ((this.onsentRegisteredEmailAgain2CompletedDelegate == null)) {
                 this.onsentRegisteredEmailAgain2CompletedDelegate = new System.Threading.SendOrPostCallback(this.OnsentRegisteredEmailAgain2Completed);
             }
-            base.InvokeAsync(this.onBeginsentRegisteredEmailAgain2Delegate, new object[] {
+            this.InvokeAsync(this.onBeginsentRegisteredEmailAgain2Delegate, new object[] {
                         mailAddress,
                         serialNumber,
                         outlookVersion,
@@ -771,7 +771,7 @@ namespace RenmeRa.NorviRio.OutlookService {
             if ((this.ontransferLicence3CompletedDelegate == null)) {
                 this.ontransferLicence3CompletedDelegate = new System.Threading.SendOrPostCallback(this.OntransferLicence3Completed);
             }
-            base.InvokeAsync(this.onBegintransferLicence3Delegate, new object[] {
+            this.InvokeAsync(this.onBegintransferLicence3Delegate, new object[] {
                         mailAddress,
                         serialNumber,
                         addinVersion,
@@ -831,7 +831,7 @@ namespace RenmeRa.NorviRio.OutlookService {
             if ((this.ontransferLicence4CompletedDelegate == null)) {
                 this.ontransferLicence4CompletedDelegate = new System.Threading.SendOrPostCallback(this.OntransferLicence4Completed);
             }
-            base.InvokeAsync(this.onBegintransferLicence4Delegate, new object[] {
+            this.InvokeAsync(this.onBegintransferLicence4Delegate, new object[] {
                         mailAddress,
                         serialNumber,
                         addinVersion,
@@ -890,7 +890,7 @@ namespace RenmeRa.NorviRio.OutlookService {
             if ((this.ontransferLicence2CompletedDelegate == null)) {
                 this.ontransferLicence2CompletedDelegate = new System.Threading.SendOrPostCallback(this.OntransferLicence2Completed);
             }
-            base.InvokeAsync(this.onBegintransferLicence2Delegate, new object[] {
+            this.InvokeAsync(this.onBegintransferLicence2Delegate, new object[] {
                         mailAddress,
                         serialNumber,
                         outlookVersion,
@@ -950,7 +950,7 @@ namespace RenmeRa.NorviRio.OutlookService {
             if ((this.onlogin3CompletedDelegate == null)) {
                 this.onlogin3CompletedDelegate = new System.Threading.SendOrPostCallback(this.Onlogin3Completed);
             }
-            base.InvokeAsync(this.onBeginlogin3Delegate, new object[] {
+            this.InvokeAsync(this.onBeginlogin3Delegate, new object[] {
                         mailAddress,
                         serialNumber,
                         accessKey,
@@ -1011,7 +1011,7 @@ namespace RenmeRa.NorviRio.OutlookService {
             if ((this.onlogin2CompletedDelegate == null)) {
                 this.onlogin2CompletedDelegate = new System.Threading.SendOrPostCallback(this.Onlogin2Completed);
             }
-            base.InvokeAsync(this.onBeginlogin2Delegate, new object[] {
+            this.InvokeAsync(this.onBeginlogin2Delegate, new object[] {
                         mailAddress,
                         serialNumber,
                         accessKey,
@@ -1068,7 +1068,7 @@ namespace RenmeRa.NorviRio.OutlookService {
             if ((this.onlogFeedback2CompletedDelegate == null)) {
                 this.onlogFeedback2CompletedDelegate = new System.Threading.SendOrPostCallback(this.OnlogFeedback2Completed);
             }
-            base.InvokeAsync(this.onBeginlogFeedback2Delegate, new object[] {
+            this.InvokeAsync(this.onBeginlogFeedback2Delegate, new object[] {
                         mailAddress,
                         accessToken,
                         vcardFeedback}, this.onEndlogFeedback2Delegate, this.onlogFeedback2CompletedDelegate, userState);
@@ -1121,7 +1121,7 @@ namespace RenmeRa.NorviRio.OutlookService {
             if ((this.onuploadGzipLog2CompletedDelegate == null)) {
                 this.onuploadGzipLog2CompletedDelegate = new System.Threading.SendOrPostCallback(this.OnuploadGzipLog2Completed);
             }
-            base.InvokeAsync(this.onBeginuploadGzipLog2Delegate, new object[] {
+            this.InvokeAsync(this.onBeginuploadGzipLog2Delegate, new object[] {
                         mailAddress,
                         accessToken,
                         gzipLog}, this.onEnduploadGzipLog2Delegate, this.onuploadGzipLog2CompletedDelegate, userState);
@@ -1174,7 +1174,7 @@ namespace RenmeRa.NorviRio.OutlookService {
             if ((this.onuploadLog2CompletedDelegate == null)) {
                 this.onuploadLog2CompletedDelegate = new System.Threading.SendOrPostCallback(this.OnuploadLog2Completed);
             }
-            base.InvokeAsync(this.onBeginuploadLog2Delegate, new object[] {
+            this.InvokeAsync(this.onBeginuploadLog2Delegate, new object[] {
                         mailAddress,
                         accessToken,
                         log}, this.onEnduploadLog2Delegate, this.onuploadLog2CompletedDelegate, userState);
@@ -1229,11 +1229,43 @@ namespace RenmeRa.NorviRio.OutlookService {
             if ((this.onlogActivity2CompletedDelegate == null)) {
                 this.onlogActivity2CompletedDelegate = new System.Threading.SendOrPostCallback(this.OnlogActivity2Completed);
             }
-            base.InvokeAsync(this.onBeginlogActivity2Delegate, new object[] {
+            this.InvokeAsync(this.onBeginlogActivity2Delegate, new object[] {
                         mailAddress,
                         accessToken,
                         activityType,
                         message}, this.onEndlogActivity2Delegate, this.onlogActivity2CompletedDelegate, userState);
+        }
+        
+        private int callsInFlight;
+        
+        private bool closeWhenCallsComplete;
+        
+        // The completed events are raised on the caller's synchronization context (Outlook's UI thread, where the
+        // add-in's handlers show their dialogs), as .NET's ClientBase does; Mono's raises them on a pool thread.
+        private new void InvokeAsync(System.ServiceModel.ClientBase<Outlook>.BeginOperationDelegate onBeginDelegate, object[] inValues, System.ServiceModel.ClientBase<Outlook>.EndOperationDelegate onEndDelegate, System.Threading.SendOrPostCallback onCompletedDelegate, object userState) {
+            System.ComponentModel.AsyncOperation operation = System.ComponentModel.AsyncOperationManager.CreateOperation(userState);
+            System.Threading.Interlocked.Increment(ref this.callsInFlight);
+            base.InvokeAsync(onBeginDelegate, inValues, onEndDelegate, state => {
+                operation.PostOperationCompleted(onCompletedDelegate, state);
+                if (System.Threading.Interlocked.Decrement(ref this.callsInFlight) == 0 && this.closeWhenCallsComplete) {
+                    this.CloseWhenCallsComplete();
+                }
+            }, userState);
+        }
+        
+        /// <summary>Closes the client now, or once the asynchronous calls it started have completed: under Mono,
+        /// Close cancels the calls still in flight.</summary>
+        public void CloseWhenCallsComplete() {
+            this.closeWhenCallsComplete = true;
+            if (System.Threading.Volatile.Read(ref this.callsInFlight) > 0) {
+                return;
+            }
+            if (this.State == System.ServiceModel.CommunicationState.Faulted) {
+                this.Abort();
+            }
+            else if (this.State != System.ServiceModel.CommunicationState.Closed) {
+                this.Close();
+            }
         }
     }
 }
