@@ -12,17 +12,7 @@ for dll in tests/*/bin/Debug/net48/*.Tests.dll; do
   [ -f "$dll" ] || continue
   home=$(mktemp -d)
   out=$(mktemp)
-  HOME=$home MONO_IOMAP=all xvfb-run -a mono "$runner" "$dll" -noappdomain -noshadow > "$out" 2>&1 &
-  pid=$!
-  # Mono can keep a finished run waiting on threads the add-in aborted at shut-down: once the
-  # runner has printed its summary, it gets 15 seconds to exit before it is stopped.
-  waited=0
-  while kill -0 $pid 2>/dev/null; do
-    if grep -qE "Total: [0-9]+" "$out"; then
-      waited=$((waited+1)); [ $waited -gt 15 ] && { pkill -P $pid; pkill -f "xunit.console.exe $dll"; break; }
-    fi
-    sleep 1
-  done
+  HOME=$home MONO_IOMAP=all timeout 1500 xvfb-run -a mono "$runner" "$dll" -noappdomain -noshadow > "$out" 2>&1
   cat "$out"
   summary=$(grep -E "Total: [0-9]+" "$out" | tail -1)
   if [ -z "$summary" ]; then failed=$((failed+1)); continue; fi

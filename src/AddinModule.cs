@@ -267,6 +267,7 @@ namespace RenmeRa {
                 Trace.Flush();
                 if (this._rollOverTextWriter != null)
                 {
+                    Trace.Listeners.Remove(this._rollOverTextWriter);
                     this._rollOverTextWriter.Dispose();
                 }
                 this._networkInterruptionMeasures.Clear();

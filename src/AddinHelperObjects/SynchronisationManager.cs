@@ -19,11 +19,11 @@ namespace RenmeRa.AddinHelperObjects {
     }
     
     /// <summary>
-    /// Dispose does not suppress finalization, so the finalizer can still run later and detach the
-    /// handler a second time.
+    /// Dispose suppresses finalization, so the finalizer does not detach the handler a second time.
     /// </summary>
     public void Dispose() {
       Dispose(true);
+      GC.SuppressFinalize(this);
     }
 
     protected void Dispose(bool disposing) {

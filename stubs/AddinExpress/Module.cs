@@ -210,7 +210,7 @@ namespace AddinExpress.MSO
                 GetContainer()?.Dispose();
                 _messageWindow?.Dispose();
                 _messageWindow = null;
-                if (CurrentInstance == this) CurrentInstance = null;
+                // CurrentInstance stays: the add-in's timers, threads and finalizers that outlive the module use it.
             }
             base.Dispose(disposing);
         }

@@ -350,6 +350,7 @@ namespace RenmeRa.Engine.MailAnalysis
             try
             {
                 Dispose(true);
+                GC.SuppressFinalize(this);
             }
             catch (Exception exception)
             {
