@@ -64,14 +64,13 @@ namespace RenmeRa.AddinHelperObjects
         #region IDisposable Members
 
         /// <summary>
-        /// Dispose is called by the users of the class.
-        /// Here we can't guess if they would call
-        /// the class finalizer, but the class finalizer will
-        /// call this function as well.
+        /// Dispose is called by the users of the class; it suppresses the finalizer, which would
+        /// otherwise save this object's old path over a later choice.
         /// </summary>
         public void Dispose()
         {
             Dispose(true);
+            GC.SuppressFinalize(this);
         }
 
         #endregion

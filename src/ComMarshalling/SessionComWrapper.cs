@@ -354,6 +354,8 @@ namespace RenmeRa.ComMarshalling
                                     storeWrapper.GetDefaultFolderEntryId(rdoDefaultFolders.olFolderTasks),
                                     storeWrapper.GetDefaultFolderEntryId(rdoDefaultFolders.olFolderToDo)
                                   };
+      // A default folder that the store lacks gives an empty ID, which names no folder.
+      folderIds.Remove(string.Empty);
       lock (_lockMapStores)
       {
         // The map is keyed by the store's EntryID, so reading the same store again replaces its

@@ -188,16 +188,14 @@ namespace RenmeRa.CoreUtil
                 {
                     lock (FileLock)
                     {
-                        // Reopened writers use the default encoding and do not set AutoFlush,
-                        // unlike the constructor.
-                        _traceWriter = new StreamWriter(LogFilePath, true);
+                        _traceWriter = new StreamWriter(LogFilePath, true, Encoding.UTF8) {AutoFlush = true};
                         _traceWriter.WriteLine();
                         _traceWriter.WriteLine("----------");
                     }
                 }
                 else
                 {
-                    _traceWriter = new StreamWriter(LogFilePath, true);
+                    _traceWriter = new StreamWriter(LogFilePath, true, Encoding.UTF8) {AutoFlush = true};
                     _traceWriter.WriteLine();
                     _traceWriter.WriteLine("----------");
                 }
@@ -452,7 +450,7 @@ namespace RenmeRa.CoreUtil
                     // logging stops because _traceWriter is set to null.
                     Close(false);
                     text = File.ReadAllText(LogFilePath);
-                    _traceWriter = new StreamWriter(LogFilePath, true);
+                    _traceWriter = new StreamWriter(LogFilePath, true, Encoding.UTF8) {AutoFlush = true};
                 }
             }
             catch (Exception ex)

@@ -21,7 +21,9 @@ namespace RenmeRa.Forms
         public CreateContactFolderForm()
             : base(CynevanFormKind.Question)
         {
+            // OK closes the dialog only from Ok_Click, once the folder is created.
             var ok = MessageButton(DialogResult.OK);
+            ok.DialogResult = DialogResult.None;
             ok.Click += Ok_Click;
             LayoutMessage("Choose the folder that will contain the new address book, then type its name:",
                 new Control[] { _treeViewFolders, _textBoxName },
@@ -89,12 +91,12 @@ namespace RenmeRa.Forms
 
         private void Ok_Click(object sender, EventArgs e)
         {
-            DialogResult = DialogResult.None;
             var parentPath = _treeViewFolders.SelectedNode == null ? null : _treeViewFolders.SelectedNode.Tag as string;
             var name = _textBoxName.Text.Trim();
             if (string.IsNullOrEmpty(parentPath) || name.Length == 0)
             {
-                MessageBox.Show(this, Resources.CYNEVAN_PARENT_FOLDER_MANDATORY, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(this, string.IsNullOrEmpty(parentPath) ? Resources.CYNEVAN_PARENT_FOLDER_MANDATORY : Resources.CYNEVAN_FOLDER_NAME_MANDATORY,
+                    Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
             try

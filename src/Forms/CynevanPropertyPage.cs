@@ -997,8 +997,9 @@ namespace RenmeRa.Forms
                 // Update frequency
                 Properties.Settings.Default.UpdateFrequency = SelectedUpdateFrequency.ToString();
 
-                // Caltadex server
-                Properties.Settings.Default.SelectedCaltadexServer = comboBoxCaltadexServer.SelectedIndex == 0 ? "prod" : "dev";
+                // Caltadex server: the combo box counts only when it holds a choice (it is filled in BETA builds only)
+                if (comboBoxCaltadexServer.SelectedIndex >= 0)
+                    Properties.Settings.Default.SelectedCaltadexServer = comboBoxCaltadexServer.SelectedIndex == 0 ? "prod" : "dev";
 
                 // Allow international phone numbers
                 Properties.Settings.Default.AllowInternationalPhoneNumbers = checkBoxAllowIntlPhoneNumbers.Checked;

@@ -43,7 +43,9 @@ namespace RenmeRa.Forms
             _objectType = objectType;
             bool isNew = initial == null;
             _textBoxInput.Text = initial ?? string.Empty;
+            // OK closes the dialog only from Ok_Click, once the entry is accepted.
             var ok = MessageButton(DialogResult.OK);
+            ok.DialogResult = DialogResult.None;
             ok.Click += Ok_Click;
             LayoutMessage(objectType == ObjectType.EmailDomain
                     ? (isNew ? Resources.PROMPT_ADD_EMAIL_DOMAIN : Resources.PROMPT_EDIT_EMAIL_DOMAIN)
@@ -79,8 +81,9 @@ namespace RenmeRa.Forms
                 MessageBox.Show(this,
                     _objectType == ObjectType.EmailDomain ? Resources.NOT_VALID_EMAIL_DOMAIN : Resources.NOT_VALID_EMAIL_ADDRESS,
                     Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                DialogResult = DialogResult.None;
+                return;
             }
+            DialogResult = DialogResult.OK;
         }
     }
 }

@@ -56,21 +56,11 @@ namespace RenmeRa.Forms
             cynevanLogEventBindingSource.DataSource = _logEvent;
 
             _details = new LogEventPropertyCollection();
-            Boolean first = true;
             foreach (LogEventProperty logEventDetail in _logEvent.Properties)
             {
                _details.Add(new LogEventProperty(logEventDetail));
-               if (first)
-               {
-                  // The grid starts with one row that already exists, so the first property fills
-                  // that row and the others are appended.
-                  dataGridView1.Rows[0].SetValues(new object[] {logEventDetail.TypeName, logEventDetail.Value});
-                  first = false;
-               }
-               else
-               {
-                  dataGridView1.Rows.Add(new object[] {logEventDetail.TypeName, logEventDetail.Value});
-               }
+               // The grid has no new-record row, so row i shows property i.
+               dataGridView1.Rows.Add(new object[] {logEventDetail.TypeName, logEventDetail.Value});
             }
             lblLogEvent.Text = _logEvent.DetailText;
             // Feedback needs the module's permission, so the button stays off when it is not

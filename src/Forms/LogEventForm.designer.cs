@@ -98,6 +98,7 @@ namespace RenmeRa.Forms
          // 
          // dataGridView1
          // 
+         this.dataGridView1.AllowUserToAddRows = false;
          this.dataGridView1.BackgroundColor = System.Drawing.SystemColors.ControlLightLight;
          this.dataGridView1.CellBorderStyle = System.Windows.Forms.DataGridViewCellBorderStyle.SingleVertical;
          this.dataGridView1.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;

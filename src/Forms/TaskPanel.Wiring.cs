@@ -121,6 +121,9 @@ namespace RenmeRa.Forms
 			}
 			_logEvents.BoundControl = dataGridView1;
 			logEventsBindingSource.DataSource = _logEvents;
+			// Bound again once the list is given: under Mono the grid's columns otherwise stay unbound.
+			dataGridView1.DataSource = null;
+			dataGridView1.DataSource = logEventsBindingSource;
 			_logEvents.ListChanged += EventsListChanged;
 			UpdateEventList();
 		}

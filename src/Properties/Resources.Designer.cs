@@ -1427,6 +1427,12 @@ namespace RenmeRa.Properties {
             }
         }
         
+        internal static string CYNEVAN_FOLDER_NAME_MANDATORY {
+            get {
+                return ResourceManager.GetString("CYNEVAN_FOLDER_NAME_MANDATORY", resourceCulture);
+            }
+        }
+        
         internal static string CYNEVAN_PARENT_FOLDER_MANDATORY {
             get {
                 return ResourceManager.GetString("CYNEVAN_PARENT_FOLDER_MANDATORY", resourceCulture);

@@ -204,6 +204,7 @@ namespace CaltadexServer
             Signature signature = SignatureFinder.Find(string.Join("\n", record.Skip(bodyStart)), SignatureFinder.SenderName(header("From")));
             output.Write("StoreId: " + header("StoreId") + "\r\n");
             output.Write("MailId: " + header("MailId") + "\r\n");
+            if (signature.Snippet.Length > 0) output.Write("Snippet: " + signature.Snippet.Replace("\r", "").Replace("\n", @"\n") + "\r\n");
             output.Write(signature.VCard);
             output.Write(Separator + "\r\n");
             return signature.Name != null;

@@ -18,7 +18,7 @@ namespace RenmeRa.Tests
     /// The add-in as the host example joins it: a profile in memory, the module built and connected through the
     /// stand-ins on an STA thread running a message loop, and the server stand-in on its own port. Dialogs that
     /// the add-in opens are answered from <see cref="Answers"/> (default: the form's accept button, else OK) and
-    /// recorded in <see cref="Shown"/>.
+    /// recorded in <see cref="Shown"/>; one answered DialogResult.None is left to the test.
     /// </summary>
     public sealed class AddinFixture : IDisposable
     {
@@ -88,7 +88,7 @@ namespace RenmeRa.Tests
                 Addin.StartupComplete();
                 App.RaiseStartup();
             });
-            WaitFor(() => Addin.RegistrationManager != null && Addin.RegistrationManager.RegisterComplete);
+            WaitFor(() => Addin.RegistrationManager != null && Addin.RegistrationManager.RegisterComplete && Settings.Default.LicenseStatus.Length > 0);
         }
 
         /// <summary>Runs on the UI thread and waits for it.</summary>
@@ -109,16 +109,15 @@ namespace RenmeRa.Tests
         }
 
         /// <summary>What the valid-licence branch runs (RegistrationManager_OnLicenseStatusChanged): the feedback
-        /// manager, the mail analyzer and the add-in's operations. The analyzer is started as TurnCynevanOn does
-        /// behind its licence check.</summary>
+        /// manager and the add-in's operations, with the mail analyzer loaded at logon. The analyzer is started as
+        /// TurnCynevanOn does behind its licence check.</summary>
         public void StartBehindLicence(bool startAnalyzer = true)
         {
             Ui(() =>
             {
-                if (Addin.MailAnalyzer == null)
+                if (!Addin.AddinOperationsStarted)
                 {
                     SetProperty(Addin, "FeedbackManager", new WCF.FeedbackManager());
-                    SetProperty(Addin, "MailAnalyzer", new Engine.MailAnalysis.MailAnalyzer(Addin.CynevanMailAnalyzerPath));
                     Call(Addin, "StartAddinOperations");
                 }
                 // A refusal seen by an earlier test disabled the buttons that the operations' start enabled.
@@ -164,6 +163,7 @@ namespace RenmeRa.Tests
             {
                 lock (Shown) Shown.Add(form.GetType().Name);
                 DialogResult result;
+                if (Answers.TryGetValue(form.GetType(), out result) && result == DialogResult.None) continue; // the test drives it
                 var answer = Answers.TryGetValue(form.GetType(), out result)
                     ? (Action)(() => form.DialogResult = result)
                     : form.AcceptButton != null ? (Action)form.AcceptButton.PerformClick : () => form.DialogResult = DialogResult.OK;

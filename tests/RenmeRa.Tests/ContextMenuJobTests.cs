@@ -73,6 +73,28 @@ namespace RenmeRa.Tests
         }
 
         [Fact]
+        public void TheFolderEntryFollowsTheOfficeCodeAndQueuesEveryMailOfTheSelectedFolder()
+        {
+            string serial = Settings.Default.SerialNumber;
+            var first = _f.Deliver("Fay Lin <fay.lin@acme.example>", "One", "Hello");
+            var second = _f.Deliver("Gus Orr <gus.orr@acme.example>", "Two", "Hello");
+            Take(first); Take(second);
+            _f.Ui(() => _f.App.Explorer.Select(@"\\user@example.com\Inbox"));
+            bool Shown() => _f.Ui(() => _f.Addin.ListControls().Single(c => c.Name == "_adxFolderContextMenuButtonExtractSignature").Shown);
+            try
+            {
+                Assert.False(Shown());
+                Settings.Default.SerialNumber = "{91150000-0011-0000-1000-0000000FF1CE}";
+                Assert.True(Shown());
+                Assert.True(_f.Ui(() => _f.Addin.Click("_adxFolderContextMenuButtonExtractSignature")));
+            }
+            finally { Settings.Default.SerialNumber = serial; }
+            Assert.Contains(first.Id, _f.Queue.Select(i => i.EntryId));
+            Assert.Contains(second.Id, _f.Queue.Select(i => i.EntryId));
+            while (_f.Queue.TryTake(out _)) { } // the rest of the Inbox came with them
+        }
+
+        [Fact]
         public void OpenContactOfAMailAndSourceMailOfAContact()
         {
             var mail = _f.Deliver("Carl Moe <carl.moe@acme.example>", "Offer", "Hi," + Signature("Carl Moe", "carl.moe@acme.example"));
@@ -142,7 +164,7 @@ namespace RenmeRa.Tests
                 // The ribbon button is disabled with the expired licence (DisableAddin); its click is raised behind that.
                 var dialog = Task.Run(() => Raise("_adxRibbonButtonBlacklists"));
                 var form = Open<BlacklistForm>();
-                Prompt(form, "btnAddDomain", " @New.Example");
+                Prompt(form, "btnAddDomain", " @New.Example", refused: "not a domain");
                 _f.Ui(() => Get<ListBox>(form, "addressListBox").SelectedItem = "ann@old.example");
                 Prompt(form, "btnEditAddress", "Ann@New.Example");
                 _f.Ui(() => Get<ListBox>(form, "domainListBox").SelectedItem = "old.example");
@@ -197,11 +219,18 @@ namespace RenmeRa.Tests
         static T Get<T>(Form form, string field) =>
             (T)form.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
 
-        /// <summary>Clicks a button of the form that prompts for an entry, types it, and confirms.</summary>
-        void Prompt(Form form, string button, string input)
+        /// <summary>Clicks a button of the form that prompts for an entry, types it (after a refused one), and confirms.</summary>
+        void Prompt(Form form, string button, string input, string refused = null)
         {
             _f.Ui(() => form.BeginInvoke((Action)Get<Button>(form, button).PerformClick));
             var prompt = Open<EditAddressForm>();
+            if (refused != null)
+                Assert.True(_f.Ui(() =>
+                {
+                    Get<TextBox>(prompt, "_textBoxInput").Text = refused;
+                    ((Button)prompt.AcceptButton).PerformClick();
+                    return prompt.Visible;
+                }));
             _f.Ui(() =>
             {
                 Get<TextBox>(prompt, "_textBoxInput").Text = input;

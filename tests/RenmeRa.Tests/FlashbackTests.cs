@@ -117,7 +117,9 @@ namespace RenmeRa.Tests
 
             var contacts = _f.Profile.Snapshot(book.Messages);
             Assert.Contains(contacts, c => c.GetString("Email1Address") == "peter.paulsen@initech.com");
-            Assert.Contains(contacts, c => c.GetString("FullName") == "Mary Major");
+            var note = contacts.Single(c => c.GetString("FullName") == "Mary Major").GetString("Body").TrimEnd();
+            Assert.Contains("Globex Inc.\r\n", note); // the signature's lines, one by one
+            Assert.EndsWith("End of the RenmeRa Flashback changes", note);
             var panel = _f.Ui(() => Application.OpenForms.OfType<TaskPanel>().Single());
             var events = (LogEventCollection)((BindingSource)AddinFixture.Field(panel, "logEventsBindingSource")).DataSource;
             Assert.Contains(_f.Ui(() => events.ToList()), e => e.Type == CynevanLogEventType.CynevanFlashbackCreation && e.ContactName == "Mary Major");

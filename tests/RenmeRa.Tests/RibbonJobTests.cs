@@ -60,8 +60,8 @@ namespace RenmeRa.Tests
                 var form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Modal);
                 if (form == null) return;
                 timer.Dispose();
-                _f.Answers.Remove(typeof(T));
                 act(form);
+                _f.Answers.Remove(typeof(T));
             };
             timer.Start();
         });
@@ -80,26 +80,36 @@ namespace RenmeRa.Tests
         public void ANewAddressBookIsCreatedAndSelectedOnTheOptionsPage() => KeepSettings(() =>
         {
             // The create button is hidden in the ribbon and the backstage: its handler is called as they would.
+            bool keptOpen = false;
             OnDialog<CreateContactFolderForm>(form =>
             {
+                form.AcceptButton.PerformClick(); // no name: refused, the prompt stays
+                keptOpen = form.Visible;
                 ((TextBox)Field(form, "_textBoxName")).Text = "Customers";
                 form.AcceptButton.PerformClick();
             });
             _f.Ui(() => Call(A, "OnClickCreateAddressBookFolder"));
             const string path = @"\\user@example.com\Customers";
+            Assert.True(keptOpen);
             Assert.Equal(2, _f.Profile.FindFolderByPath(path).DefaultItemType); // olContactItem
 
             var session = (Microsoft.Office.Interop.Outlook.NameSpaceClass)_f.App.Session;
-            session.FolderPicker = () => session.Folders[1].Folders["Customers"];
+            int warnings = Count(nameof(CannotCreateContactsInThisFolderWarning));
             try
             {
                 WithOptions(page =>
                 {
+                    session.FolderPicker = () => session.Folders[1].Folders["Inbox"]; // a mail folder is refused
+                    Press(page, "buttonChangeAddressBook");
+                    session.FolderPicker = () => session.Folders[1].Folders["Customers"];
                     Press(page, "buttonChangeAddressBook");
                     Assert.True(_f.Ui(() => page.ApplyChanges()));
                 });
             }
             finally { session.FolderPicker = null; }
+            Assert.True(Count(nameof(CannotCreateContactsInThisFolderWarning)) > warnings);
+            GC.Collect();
+            GC.WaitForPendingFinalizers(); // no disposed folder manager saves its old path over the choice
             Assert.Equal(path, Settings.Default.TargetContactFolderPath);
         });
 
@@ -146,6 +156,9 @@ namespace RenmeRa.Tests
             var log = (RollOverTextWriterTraceListener)Field(A, "_rollOverTextWriter");
             _f.Ui(() => TraceUtil.TraceInformation("Marker before clearing"));
             WithOptions(page => Press(page, "_buttonClearLog"));
+            _f.Ui(() => { TraceUtil.TraceInformation("Marker after clearing"); System.Diagnostics.Trace.Flush(); }); // what the minute's flush does
+            using (var file = new StreamReader(new FileStream(log.LogFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                Assert.Contains("Marker after clearing", file.ReadToEnd());
             var contents = _f.Ui(() => log.GetContents());
             Assert.DoesNotContain("Marker before clearing", contents);
 
@@ -155,15 +168,17 @@ namespace RenmeRa.Tests
             Assert.False(Directory.Exists(logs) && Directory.GetFiles(logs).Any());
             Assert.Equal(errors, Count(nameof(Forms.Messages.Error.CannotSendLogfileError)));
 
-            // Behind the access-token check, LogUploader sends the zipped log with the stored token.
-            using (var uploader = new LogUploader(contents))
+            // Behind the access-token check (the token a valid licence gives), the zipped log reaches the server.
+            KeepSettings(() =>
             {
-                var client = typeof(OutlookServiceClient).GetProperty("OutlookClient", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(uploader);
-                client.GetType().GetMethod("uploadGzipLog2").Invoke(client, new object[] { Settings.Default.MainMailAddress, A.AccessToken, contents.Zip() });
-            }
+                Settings.Default.SecretNumber = "token";
+                WithOptions(page => Press(page, "_buttonSendLog"));
+                _f.WaitFor(() => Directory.Exists(logs) && Directory.GetFiles(logs).Any());
+            });
             var stored = Assert.Single(Directory.GetFiles(logs));
+            System.Threading.Thread.Sleep(500);
             using (var reader = new StreamReader(new GZipStream(File.OpenRead(stored), CompressionMode.Decompress)))
-                Assert.Equal(contents, reader.ReadToEnd());
+                Assert.Contains("Marker after clearing", reader.ReadToEnd());
         }
 
         [Fact]
@@ -197,12 +212,14 @@ namespace RenmeRa.Tests
         public void TheOptionsPageAppliesAChangedSetting() => KeepSettings(() =>
         {
             bool allow = Settings.Default.AllowInternationalPhoneNumbers;
+            string server = Settings.Default.SelectedCaltadexServer;
             WithOptions(page =>
             {
                 _f.Ui(() => ((CheckBox)Field(page, "checkBoxAllowIntlPhoneNumbers")).Checked = !allow);
                 Assert.True(_f.Ui(() => page.ApplyChanges()));
             });
             Assert.Equal(!allow, Settings.Default.AllowInternationalPhoneNumbers);
+            Assert.Equal(server, Settings.Default.SelectedCaltadexServer); // the hidden server choice is kept
         });
 
         [Fact]
@@ -280,6 +297,7 @@ namespace RenmeRa.Tests
             A.SendMessage(2025); // WmEnableNetwork
             _f.WaitFor(() => Field(A, "_storeWrapperManager") != null);
             Assert.NotSame(session, _f.Ui(() => A.RdoSession));
+            Assert.NotNull(_f.Ui(() => A.SynchronisationManager)); // send/receive flushes the delayed operations again
 
             var mail = _f.Deliver("Jane Roe <jane.roe@acme.com>", "Back online", "Hello");
             var queue = (BlockingCollection<MailAnalysisInputItem>)Field(analyzer, "_input");

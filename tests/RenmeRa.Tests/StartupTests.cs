@@ -20,6 +20,7 @@ namespace RenmeRa.Tests
             Assert.Equal(LicenseStatus.OUT_OF_DATE, _f.Addin.RegistrationManager.LicenseStatus);
             Assert.False(_f.Addin.RegistrationManager.HasValidLicenseStatus);
             Assert.True(File.Exists(_f.Addin.EventLoggerPath));
+            Assert.NotNull(_f.Addin.MailAnalyzer); // the saved queue, loaded at logon whatever the licence
         }
     }
 }

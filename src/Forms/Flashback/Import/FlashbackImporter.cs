@@ -23,7 +23,7 @@ namespace RenmeRa.Forms.Flashback.Import
 	/// </summary>
 	/// <remarks>
 	/// The result file mirrors the export: gzip of UTF-8 text, one record per analysed mail, each
-	/// made of a "StoreId: " line, a "MailId: " line, an optional one-line "Snippet: " line, the
+	/// made of a "StoreId: " line, a "MailId: " line, an optional one-line "Snippet: " line (its line breaks written as \n), the
 	/// signature as vCard text (BEGIN:VCARD to END:VCARD; absent when no signature was found), and
 	/// the separator line. Any other line is ignored.
 	/// </remarks>
@@ -189,7 +189,7 @@ namespace RenmeRa.Forms.Flashback.Import
 				}
 				else if (line.StartsWith("Snippet:", StringComparison.Ordinal))
 				{
-					record.SignatureSnippet = line.Substring("Snippet:".Length).Trim();
+					record.SignatureSnippet = line.Substring("Snippet:".Length).Trim().Replace(@"\n", "\n");
 				}
 			}
 			// A last record may miss its separator.
