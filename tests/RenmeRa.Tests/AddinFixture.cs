@@ -88,7 +88,7 @@ namespace RenmeRa.Tests
                 Addin.StartupComplete();
                 App.RaiseStartup();
             });
-            WaitFor(() => Addin.RegistrationManager != null && Addin.RegistrationManager.RegisterComplete && Settings.Default.LicenseStatus.Length > 0);
+            WaitFor(() => Addin.RegistrationManager != null && Addin.RegistrationManager.RegisterComplete && Settings.Default.LicenseStatus.Length > 0, 150);
         }
 
         /// <summary>Runs on the UI thread and waits for it.</summary>

@@ -164,7 +164,7 @@ namespace RenmeRa.Tests
                 // The ribbon button is disabled with the expired licence (DisableAddin); its click is raised behind that.
                 var dialog = Task.Run(() => Raise("_adxRibbonButtonBlacklists"));
                 var form = Open<BlacklistForm>();
-                Prompt(form, "btnAddDomain", " @New.Example", refused: "not a domain");
+                Prompt(form, "btnAddDomain", " @New.Example");
                 _f.Ui(() => Get<ListBox>(form, "addressListBox").SelectedItem = "ann@old.example");
                 Prompt(form, "btnEditAddress", "Ann@New.Example");
                 _f.Ui(() => Get<ListBox>(form, "domainListBox").SelectedItem = "old.example");
@@ -183,6 +183,33 @@ namespace RenmeRa.Tests
                 Settings.Default.BlackListedAddresses = addresses;
                 Settings.Default.BlackListedDomains = domains;
             }
+        }
+
+        [Fact]
+        public void ARefusedBlacklistEntryKeepsThePromptOpenAndAGoodOneClosesIt()
+        {
+            bool keptOpen = false;
+            var prompt = _f.Ui(() => new EditAddressForm(EditAddressForm.ObjectType.EmailDomain));
+            _f.Ui(() => _f.Answers[typeof(EditAddressForm)] = DialogResult.None); // driven below
+            try
+            {
+                var result = _f.Ui(() =>
+                {
+                    System.Threading.SynchronizationContext.Current.Post(_ =>
+                    {
+                        Get<TextBox>(prompt, "_textBoxInput").Text = "not a domain";
+                        ((Button)prompt.AcceptButton).PerformClick(); // a warning, answered by the fixture
+                        keptOpen = prompt.Visible;
+                        Get<TextBox>(prompt, "_textBoxInput").Text = "@Globex.Example";
+                        ((Button)prompt.AcceptButton).PerformClick();
+                    }, null);
+                    return prompt.ShowDialog();
+                });
+                Assert.True(keptOpen);
+                Assert.Equal(DialogResult.OK, result);
+                Assert.Equal("globex.example", prompt.Input);
+            }
+            finally { _f.Ui(() => { _f.Answers.Remove(typeof(EditAddressForm)); prompt.Dispose(); }); }
         }
 
         [Fact]
@@ -219,18 +246,11 @@ namespace RenmeRa.Tests
         static T Get<T>(Form form, string field) =>
             (T)form.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
 
-        /// <summary>Clicks a button of the form that prompts for an entry, types it (after a refused one), and confirms.</summary>
-        void Prompt(Form form, string button, string input, string refused = null)
+        /// <summary>Clicks a button of the form that prompts for an entry, types it, and confirms.</summary>
+        void Prompt(Form form, string button, string input)
         {
             _f.Ui(() => form.BeginInvoke((Action)Get<Button>(form, button).PerformClick));
             var prompt = Open<EditAddressForm>();
-            if (refused != null)
-                Assert.True(_f.Ui(() =>
-                {
-                    Get<TextBox>(prompt, "_textBoxInput").Text = refused;
-                    ((Button)prompt.AcceptButton).PerformClick();
-                    return prompt.Visible;
-                }));
             _f.Ui(() =>
             {
                 Get<TextBox>(prompt, "_textBoxInput").Text = input;
