@@ -133,6 +133,8 @@ namespace OutlookHost
                     _module.BeginShutdown();
                     _module.Disconnect();
                     Console.WriteLine("Outlook closed");
+                    // A dialog still open (the command ran inside its loop) keeps Mono's outer loop running.
+                    if (Application.OpenForms.Cast<Form>().Any(f => f.Modal)) Environment.Exit(0);
                     Application.Exit();
                     break;
                 default:
