@@ -54,6 +54,7 @@ namespace CaltadexServer
         {
             HttpListenerRequest request = context.Request;
             HttpListenerResponse response = context.Response;
+            response.KeepAlive = false; // as the SOAP answers (OutlookService.Print)
             string path = request.Url.AbsolutePath.TrimEnd('/');
             if (path.StartsWith("/dev/"))
                 path = path.Substring(4); // the dev server's addresses (Url_Server_Dev, Url_FlashbackUpload_Dev)

@@ -115,6 +115,11 @@ namespace CaltadexServer
         void Print(string op, params object[] args)
         {
             Console.WriteLine("{0:HH:mm:ss} SOAP {1}({2})", DateTime.Now, op, string.Join(", ", args));
+            // Each answer closes its connection: Mono's client now and then reuses a kept-alive connection that
+            // the server has since closed, and waits out its timeout on it.
+            var reply = new System.ServiceModel.Channels.HttpResponseMessageProperty();
+            reply.Headers[System.Net.HttpResponseHeader.Connection] = "close";
+            OperationContext.Current.OutgoingMessageProperties[System.ServiceModel.Channels.HttpResponseMessageProperty.Name] = reply;
         }
 
         public VersionResponse checkVersion3(string addinVersion, string clientVersion, string osVersion, string localeAsString)
