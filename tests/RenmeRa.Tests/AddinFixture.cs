@@ -88,7 +88,12 @@ namespace RenmeRa.Tests
                 Addin.StartupComplete();
                 App.RaiseStartup();
             });
-            WaitFor(() => Addin.RegistrationManager != null && Addin.RegistrationManager.RegisterComplete && Settings.Default.LicenseStatus.Length > 0, 150);
+            WaitFor(() => Addin.RegistrationManager != null && Addin.RegistrationManager.RegisterComplete, 150);
+            // Under Mono a login can wait out the SOAP timeout and fail; the add-in logs in again at its next
+            // activity (LogActivity), as here.
+            if (Ui(() => Settings.Default.LicenseStatus.Length == 0))
+                Ui(() => Addin.RegistrationManager_Login());
+            WaitFor(() => Settings.Default.LicenseStatus.Length > 0);
         }
 
         /// <summary>Runs on the UI thread and waits for it.</summary>

@@ -170,7 +170,7 @@ namespace RenmeRa.Tests
                 _f.Ui(() => Get<ListBox>(form, "domainListBox").SelectedItem = "old.example");
                 _f.Ui(() => Get<Button>(form, "btnRemoveDomain").PerformClick());
                 _f.Ui(() => form.BeginInvoke((Action)Get<Button>(form, "btnOK").PerformClick));
-                Assert.True(dialog.Wait(10000));
+                Assert.True(dialog.Wait(90000)); // a SOAP call can wait out its one-minute timeout under Mono
 
                 Assert.Equal("ann@new.example", Settings.Default.BlackListedAddresses);
                 Assert.Equal("new.example", Settings.Default.BlackListedDomains);
