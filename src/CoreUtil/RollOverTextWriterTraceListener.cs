@@ -63,7 +63,7 @@ namespace RenmeRa.CoreUtil
                 // Example: MaxLogSizeKb = 512 gives 524288 bytes. The 1024L keeps the product a
                 // long.
                 _maxFileSizeBytes = Settings.Default.MaxLogSizeKb*1024L;
-                _traceWriter = new StreamWriter(LogFilePath, true, Encoding.UTF8) {AutoFlush = true};
+                _traceWriter = NewWriter();
                 _traceWriter.WriteLine();
                 _traceWriter.WriteLine("----------");
                 Settings.Default.PropertyChanged += Settings_OnPropertyChanged;
@@ -180,6 +180,14 @@ namespace RenmeRa.CoreUtil
             }
         }
 
+        /// <summary>
+        /// Every writer, first or reopened, appends in UTF-8 and flushes each line.
+        /// </summary>
+        private StreamWriter NewWriter()
+        {
+            return new StreamWriter(LogFilePath, true, Encoding.UTF8) {AutoFlush = true};
+        }
+
         protected void Open(bool lockFile = true)
         {
             try
@@ -188,14 +196,14 @@ namespace RenmeRa.CoreUtil
                 {
                     lock (FileLock)
                     {
-                        _traceWriter = new StreamWriter(LogFilePath, true, Encoding.UTF8) {AutoFlush = true};
+                        _traceWriter = NewWriter();
                         _traceWriter.WriteLine();
                         _traceWriter.WriteLine("----------");
                     }
                 }
                 else
                 {
-                    _traceWriter = new StreamWriter(LogFilePath, true, Encoding.UTF8) {AutoFlush = true};
+                    _traceWriter = NewWriter();
                     _traceWriter.WriteLine();
                     _traceWriter.WriteLine("----------");
                 }
@@ -450,7 +458,7 @@ namespace RenmeRa.CoreUtil
                     // logging stops because _traceWriter is set to null.
                     Close(false);
                     text = File.ReadAllText(LogFilePath);
-                    _traceWriter = new StreamWriter(LogFilePath, true, Encoding.UTF8) {AutoFlush = true};
+                    _traceWriter = NewWriter();
                 }
             }
             catch (Exception ex)

@@ -167,9 +167,9 @@ namespace RenmeRa.Tests
             foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
             {
                 lock (Shown) Shown.Add(form.GetType().Name);
-                DialogResult result;
-                if (Answers.TryGetValue(form.GetType(), out result) && result == DialogResult.None) continue; // the test drives it
-                var answer = Answers.TryGetValue(form.GetType(), out result)
+                bool given = Answers.TryGetValue(form.GetType(), out var result);
+                if (given && result == DialogResult.None) continue; // the test drives it
+                var answer = given
                     ? (Action)(() => form.DialogResult = result)
                     : form.AcceptButton != null ? (Action)form.AcceptButton.PerformClick : () => form.DialogResult = DialogResult.OK;
                 form.BeginInvoke(answer);
