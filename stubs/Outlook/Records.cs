@@ -200,10 +200,12 @@ namespace Microsoft.Office.Interop.Outlook.Mapi
             return s.Length == 0 ? null : s;
         }
 
-        /// <summary>Plain text of an RTF string: groups of destinations dropped, \par as line breaks, control words removed.</summary>
+        /// <summary>Plain text of an RTF string: groups of destinations dropped, raw line breaks ignored, \par as line breaks, control words removed.</summary>
         public static string RtfToText(string rtf)
         {
             var text = Regex.Replace(rtf, @"\{\\\*[^{}]*\}|\{\\(fonttbl|colortbl|stylesheet)[^{}]*(\{[^{}]*\}[^{}]*)*\}", "");
+            // A raw line break has no text: it only ends the control word before it, as a space does.
+            text = Regex.Replace(Regex.Replace(text, @"(\\[a-zA-Z]+-?\d*) ?[\r\n]+", "$1 "), @"[\r\n]", "");
             text = Regex.Replace(text, @"\\par[d]?\b ?", "\r\n");
             text = Regex.Replace(text, @"\\'([0-9a-fA-F]{2})", h => ((char)Convert.ToInt32(h.Groups[1].Value, 16)).ToString());
             text = Regex.Replace(text, @"\\([{}\\])|\\[a-zA-Z]+-?\d* ?|[{}]", h => h.Groups[1].Success ? h.Groups[1].Value : "");

@@ -56,6 +56,9 @@ namespace RenmeRa.Tests
             Next(wizard, "pageExport");
             Next(wizard, "wizardPageUpload");
             Next(wizard, "finishPage");
+            // Back on the upload page starts no second upload; Next leads to the finish page again.
+            Assert.Null(_f.Ui(() => { wizard.GoBack(); return AddinFixture.Field(form, "_webClientUpload"); }));
+            Next(wizard, "finishPage");
             var exported = form.ExportFileName;
             Next(wizard, null);
             _f.WaitFor(() => form.IsDisposed || !form.Visible);

@@ -44,6 +44,13 @@ namespace RenmeRa.Tests
             contact = Assert.Single(_f.Profile.Snapshot(folder.Messages), c => c.GetString("Email1Address") == "jane.roe@mailjob.example");
             Assert.Contains("555 0199", contact.GetString("MobileTelephoneNumber"));
             Assert.Contains("555 0100", contact.GetString("BusinessTelephoneNumber"));
+            // The note's earlier mention gives way to the second mail's, once.
+            var note = contact.GetString("Body");
+            Assert.StartsWith("Contact updated by RenmeRa on ", note);
+            Assert.Contains("Mobile: +1 917 555 0199", note);
+            Assert.DoesNotContain("Contact created", note);
+            Assert.DoesNotContain("Sales Director", note);
+            Assert.Equal(note.IndexOf("End of the RenmeRa changes"), note.LastIndexOf("End of the RenmeRa changes"));
         }
     }
 }

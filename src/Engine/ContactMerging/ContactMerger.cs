@@ -789,24 +789,26 @@ namespace RenmeRa.Engine.ContactMerging
 					string rtfContactBody = _contactItem.RTFBody;
 
 
-					// The header embeds DateTime.Now, formatted through a resource string, so it
-					// only matches an earlier note if that note rendered to the same text.
-					// Otherwise no existing mention is found and the contact body is left
-					// unchanged.
-					int caltadexHeaderEditedIndex = rtfContactBody.IndexOf(RtfContactHeaderNew, StringComparison.InvariantCulture);
-					if (caltadexHeaderEditedIndex < 0)
-						caltadexHeaderEditedIndex = rtfContactBody.IndexOf(RtfContactHeaderEdited, StringComparison.InvariantCulture);
+					// The header embeds the date it was written, so an earlier mention of either
+					// kind, live or Flashback, is found by its date-free header pattern.
+					int caltadexHeaderEditedIndex = new[] { Resources.HTML_CONTACT_CREATED_HEADER_PATTERN, Resources.HTML_CONTACT_EDITED_HEADER_PATTERN,
+					                                        Resources.HTML_CONTACT_CREATED_HEADER_PATTERN_FLASHBACK, Resources.HTML_CONTACT_EDITED_HEADER_PATTERN_FLASHBACK }
+						.Select(pattern => rtfContactBody.IndexOf(RtfContactHeaderStart + pattern.RtfEncode(), StringComparison.InvariantCulture))
+						.Where(index => index >= 0).DefaultIfEmpty(-1).Min();
 
 					if (caltadexHeaderEditedIndex >= 0)
 					{
-						// A Caltadex mention already exist => replace it
-						int caltadexFooterEditedIndex = rtfContactBody.IndexOf(RtfContactFooter, StringComparison.InvariantCulture);
+						// A Caltadex mention already exist => replace it, up to the first footer of either
+						// kind after its header (a footer that is not there sorts last)
+						string oldFooter = new[] { RtfFooter(false), RtfFooter(true) }
+							.OrderBy(footer => (uint)rtfContactBody.IndexOf(footer, caltadexHeaderEditedIndex, StringComparison.InvariantCulture)).First();
+						int caltadexFooterEditedIndex = rtfContactBody.IndexOf(oldFooter, caltadexHeaderEditedIndex, StringComparison.InvariantCulture);
 						// Without a footer, everything from the header to the end of the body is
 						// treated as the old mention and replaced.
 						if (caltadexFooterEditedIndex < 0)
 							caltadexFooterEditedIndex = rtfContactBody.Length;
 						else
-							caltadexFooterEditedIndex += RtfContactFooter.Length;
+							caltadexFooterEditedIndex += oldFooter.Length;
 
 						int caltadexMentionLength = caltadexFooterEditedIndex - caltadexHeaderEditedIndex;
 
@@ -891,12 +893,14 @@ namespace RenmeRa.Engine.ContactMerging
 			return rtfCaltadexMention;
 		}
 
+		const string RtfContactHeaderStart = @"\viewkind4\uc1\pard\b\f0\fs20";
+
 		string RtfContactHeaderNew
 		{
 			get
 			{
 				return
-					@"\viewkind4\uc1\pard\b\f0\fs20" +
+					RtfContactHeaderStart +
 					String.Format(_flashback ? Resources.HTML_CONTACT_CREATED_HEADER_FLASHBACK : Resources.HTML_CONTACT_CREATED_HEADER,
 					              DateTime.Now).RtfEncode() + @"\b0\par" + Environment.NewLine;
 			}
@@ -907,7 +911,7 @@ namespace RenmeRa.Engine.ContactMerging
 			get
 			{
 				return
-					@"\viewkind4\uc1\pard\b\f0\fs20" +
+					RtfContactHeaderStart +
 					String.Format(_flashback ? Resources.HTML_CONTACT_EDITED_HEADER_FLASHBACK : Resources.HTML_CONTACT_EDITED_HEADER,
 					              DateTime.Now).RtfEncode() + @"\b0\par" + Environment.NewLine;
 			}
@@ -915,15 +919,17 @@ namespace RenmeRa.Engine.ContactMerging
 
 		string RtfContactFooter
 		{
-			get
-			{
-				string footer = _flashback
-				                	? Resources.HTML_CONTACT_FOOTER_FLASHBACK
-				                	: Resources.HTML_CONTACT_FOOTER;
-				return
-					@"\b" + footer.RtfEncode() +
-					@"\par\pard\sa200\sl276\slmult1\lang12\b0\f1\fs22\par" + Environment.NewLine;
-			}
+			get { return RtfFooter(_flashback); }
+		}
+
+		static string RtfFooter(bool flashback)
+		{
+			string footer = flashback
+			                	? Resources.HTML_CONTACT_FOOTER_FLASHBACK
+			                	: Resources.HTML_CONTACT_FOOTER;
+			return
+				@"\b" + footer.RtfEncode() +
+				@"\par\pard\sa200\sl276\slmult1\lang12\b0\f1\fs22\par" + Environment.NewLine;
 		}
 		#endregion
 

@@ -755,8 +755,9 @@ namespace RenmeRa.Forms.Flashback.Export {
     private void PageExport_BeforeMoveNext(object sender, CancelEventArgs e) {
       // disable next until file is uploaded
       wizardPageUpload.AllowMoveNext = false;
-      // This flag is what makes PageUpload_BeforeDisplay start an upload. Arriving back on the
-      // upload page from the finish page leaves it unset, so the file is not sent again.
+      // This flag is what makes PageUpload_BeforeDisplay start an upload, which uses it up.
+      // Arriving back on the upload page from the finish page finds it unset, so the file is not
+      // sent again.
       _uploadRequested               = true;
     }
 
@@ -808,6 +809,7 @@ namespace RenmeRa.Forms.Flashback.Export {
       progressBarUpload.Minimum = 0;
       progressBarUpload.Maximum = 100;
       if (_uploadRequested) {
+        _uploadRequested = false;
         _uploadedBytes = 0;
         PageUpload_UpdateProgression(0, 0);
 
