@@ -799,16 +799,15 @@ namespace RenmeRa.Engine.ContactMerging
 					if (caltadexHeaderEditedIndex >= 0)
 					{
 						// A Caltadex mention already exist => replace it, up to the first footer of either
-						// kind after its header (a footer that is not there sorts last)
-						string oldFooter = new[] { RtfFooter(false), RtfFooter(true) }
-							.OrderBy(footer => (uint)rtfContactBody.IndexOf(footer, caltadexHeaderEditedIndex, StringComparison.InvariantCulture)).First();
-						int caltadexFooterEditedIndex = rtfContactBody.IndexOf(oldFooter, caltadexHeaderEditedIndex, StringComparison.InvariantCulture);
-						// Without a footer, everything from the header to the end of the body is
-						// treated as the old mention and replaced.
-						if (caltadexFooterEditedIndex < 0)
-							caltadexFooterEditedIndex = rtfContactBody.Length;
-						else
-							caltadexFooterEditedIndex += oldFooter.Length;
+						// kind after its header. Without a footer, everything from the header to the end
+						// of the body is treated as the old mention and replaced.
+						int caltadexFooterEditedIndex = rtfContactBody.Length;
+						foreach (string footer in new[] { RtfFooter(false), RtfFooter(true) })
+						{
+							int footerIndex = rtfContactBody.IndexOf(footer, caltadexHeaderEditedIndex, StringComparison.InvariantCulture);
+							if (footerIndex >= 0)
+								caltadexFooterEditedIndex = Math.Min(caltadexFooterEditedIndex, footerIndex + footer.Length);
+						}
 
 						int caltadexMentionLength = caltadexFooterEditedIndex - caltadexHeaderEditedIndex;
 
