@@ -622,20 +622,23 @@ namespace RenmeRa
         }
 
         /// <summary>
-        /// Timer callback, run on a thread-pool thread every 10 seconds until a probe succeeds. If
-        /// InitializeUnwantedFolders throws, the timer is not disposed and the callback runs again
-        /// on the next tick. Each failure is only traced as a warning.
+        /// Timer callback, run on a thread-pool thread every 10 seconds until the session is set up.
+        /// The timer is paused while the setup runs; if InitializeUnwantedFolders or the setup throws,
+        /// it is armed again and the callback runs on the next tick. Each failure is only traced as a
+        /// warning.
         /// </summary>
         private void DoInitializeRedemptionSession (object state)
         {
             try {
                 SessionWrapper.InitializeUnwantedFolders(null);
                 // the following won't be executed in the case of an exception
-                _redemptionInitializationTimer.Dispose();
+                _redemptionInitializationTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 InitializeWithValidRedemptionSession();
+                _redemptionInitializationTimer.Dispose();
             }
             catch {
                 TraceUtil.TraceWarning("Redemption session still not fully initialized");
+                _redemptionInitializationTimer?.Change(TimeSpan.FromSeconds(10), TimeSpan.FromSeconds(10));
             }
         }
 
