@@ -41,11 +41,11 @@ namespace RenmeRa {
                         if (MailAnalyzer != null) {
                             MailAnalyzer.Save();
                         }
-                        Thread.Sleep(TimeSpan.FromMinutes(5));
                     }
                     catch (Exception exception) {
                         LogActivityException(exception);
                     }
+                    Thread.Sleep(TimeSpan.FromMinutes(5));
                 }
             }
         }
