@@ -1404,8 +1404,10 @@ namespace RenmeRa
             // 
             // _adxRibbonContextMenu_ContactItem
             // 
+            this._adxRibbonContextMenu_ContactItem.ContextMenuNames.AddRange(new string[] {
+            "Outlook.Explorer.ContextMenuContactItem"});
             this._adxRibbonContextMenu_ContactItem.Controls.Add(this._adxRibbonMenu_Contact_Talsato);
-            this._adxRibbonContextMenu_ContactItem.Ribbons = AddinExpress.MSO.ADXRibbons.msrOutlookMailCompose;
+            this._adxRibbonContextMenu_ContactItem.Ribbons = AddinExpress.MSO.ADXRibbons.msrOutlookExplorer;
 
             // 
             // _adxRibbonMenu_Contact_Talsato
@@ -1417,7 +1419,7 @@ namespace RenmeRa
             this._adxRibbonMenu_Contact_Talsato.Image = 0;
             this._adxRibbonMenu_Contact_Talsato.ImageList = this._cynevanImageList16X16;
             this._adxRibbonMenu_Contact_Talsato.ImageTransparentColor = System.Drawing.Color.Transparent;
-            this._adxRibbonMenu_Contact_Talsato.Ribbons = AddinExpress.MSO.ADXRibbons.msrOutlookMailCompose;
+            this._adxRibbonMenu_Contact_Talsato.Ribbons = AddinExpress.MSO.ADXRibbons.msrOutlookExplorer;
             this._adxRibbonMenu_Contact_Talsato.PropertyChanging += new AddinExpress.MSO.ADXRibbonPropertyChanging_EventHandler(this.RibbonContextMenu_ContactItem_PropertyChanging);
 
             // 
@@ -1426,7 +1428,7 @@ namespace RenmeRa
             resources.ApplyResources(this._adxRibbonButton_AddToBlacklist, "_adxRibbonButton_AddToBlacklist");
             this._adxRibbonButton_AddToBlacklist.Id = "adxRibbonButton_734d4f4baa694c978a97548c3422dc79";
             this._adxRibbonButton_AddToBlacklist.ImageTransparentColor = System.Drawing.Color.Transparent;
-            this._adxRibbonButton_AddToBlacklist.Ribbons = AddinExpress.MSO.ADXRibbons.msrOutlookMailCompose;
+            this._adxRibbonButton_AddToBlacklist.Ribbons = AddinExpress.MSO.ADXRibbons.msrOutlookExplorer;
             this._adxRibbonButton_AddToBlacklist.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.RibbonContextMenu_ContactItem_AddToBlacklist_OnClick);
 
             // 
@@ -1435,7 +1437,7 @@ namespace RenmeRa
             resources.ApplyResources(this._adxRibbonButton_OpenSourceEmail, "_adxRibbonButton_OpenSourceEmail");
             this._adxRibbonButton_OpenSourceEmail.Id = "adxRibbonButton_78307190617b42998094151926b7f542";
             this._adxRibbonButton_OpenSourceEmail.ImageTransparentColor = System.Drawing.Color.Transparent;
-            this._adxRibbonButton_OpenSourceEmail.Ribbons = AddinExpress.MSO.ADXRibbons.msrOutlookMailCompose;
+            this._adxRibbonButton_OpenSourceEmail.Ribbons = AddinExpress.MSO.ADXRibbons.msrOutlookExplorer;
             this._adxRibbonButton_OpenSourceEmail.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.RibbonContextMenu_ContactItem_OpenSourceEmail_OnClick);
 
             // 
