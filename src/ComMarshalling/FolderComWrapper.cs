@@ -99,16 +99,17 @@ namespace RenmeRa.ComMarshalling
                 if (comFolders != null)
                 {
                     outputFolder = comFolders.Add(folderName, Outlook.OlDefaultFolders.olFolderContacts);
-                    // ShowAsOutlookAB is set through reflection so the call only happens when the
-                    // runtime object exposes a writable property, and only on host version 12 or
+                    // ShowAsOutlookAB is set through late binding so a runtime object that does not
+                    // expose the property is skipped, and only on host version 12 or
                     // later.
                     if (AddinModule.CurrentInstance.HostMajorVersion >= 12)
                     {
-                        PropertyInfo showInAddressBookProperty = outputFolder.GetType().GetProperty("ShowAsOutlookAB");
-                        if (showInAddressBookProperty != null && showInAddressBookProperty.CanWrite)
+                        try
                         {
-                            showInAddressBookProperty.SetValue(outputFolder, true, null);
+                            outputFolder.GetType().InvokeMember("ShowAsOutlookAB", BindingFlags.SetProperty, null, outputFolder, new object[] { true });
                         }
+                        catch (System.Runtime.InteropServices.COMException) { }
+                        catch (System.MissingMemberException) { }
                     }
                     
                 }
