@@ -298,7 +298,16 @@ namespace RenmeRa.ComMarshalling
             }
             catch (Exception ex)
             {
-              HandleExceptionInitializingUnwantedFolders(ex, rdoStores[i], i);
+              RDOStore failedStore = null;
+              try
+              {
+                failedStore = rdoStores[i];
+              }
+              catch (Exception fetchEx)
+              {
+                TraceUtil.TraceWarning(fetchEx);
+              }
+              HandleExceptionInitializingUnwantedFolders(ex, failedStore, i);
             }
           }
         }
