@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using RenmeRa.CoreUtil.Trace;
 using RenmeRa.Engine;
 using RenmeRa.Extensions;
@@ -125,7 +126,7 @@ namespace RenmeRa.ComMarshalling
                             return;
 
                         var localTime = lastProcessedTimeStamp.ToLocalTime();
-                        var tableItems = map.ExecSQL(String.Format("SELECT EntryId, CreationTime FROM Folder WHERE CreationTime >= {0}", localTime));
+                        var tableItems = map.ExecSQL(String.Format(CultureInfo.InvariantCulture, "SELECT EntryId, CreationTime FROM Folder WHERE CreationTime >= '{0:yyyy-MM-dd HH:mm:ss}'", localTime));
 
                         tableItems.MoveFirst();
                         while (!tableItems.EOF)
