@@ -36,9 +36,9 @@ namespace RenmeRa.CoreUtil {
 
     // Helper method creating the file.
     private void Create(string path) {
-      FilePath = path;
       // The returned stream is closed at once so the file stays on disk without an open handle.
-      using (File.Create(FilePath)) { }
+      using (File.Create(path)) { }
+      FilePath = path;
     }
     
     // Helper method deleting the file.
