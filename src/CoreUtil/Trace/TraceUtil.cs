@@ -15,7 +15,7 @@ namespace RenmeRa.CoreUtil.Trace
 	internal static class TraceUtil
 	{
 		/// <summary>
-		/// A plain dictionary with no locking, read and written from the calling thread and the
+		/// A plain dictionary, locked on itself, read and written from the calling thread and the
 		/// exception logging threads.
 		/// </summary>
 		private static readonly Dictionary<string, IndentInformation> IndentInformations;
@@ -84,11 +84,14 @@ namespace RenmeRa.CoreUtil.Trace
 			{
 				string currentThreadName = CurrentThreadName;
 				IndentInformation indentInfo;
-				if (!IndentInformations.TryGetValue(currentThreadName, out indentInfo))
+				lock (IndentInformations)
 				{
-					// Created lazily, so the first read for a thread starts at level zero.
-					indentInfo = new IndentInformation();
-					IndentInformations[currentThreadName] = indentInfo;
+					if (!IndentInformations.TryGetValue(currentThreadName, out indentInfo))
+					{
+						// Created lazily, so the first read for a thread starts at level zero.
+						indentInfo = new IndentInformation();
+						IndentInformations[currentThreadName] = indentInfo;
+					}
 				}
 				return indentInfo;
 			}
@@ -114,7 +117,10 @@ namespace RenmeRa.CoreUtil.Trace
 				if (info.Level != value)
 				{
 					info.Level = value;
-					IndentInformations[CurrentThreadName] = info;
+					lock (IndentInformations)
+					{
+						IndentInformations[CurrentThreadName] = info;
+					}
 				}
 			}
 		}
