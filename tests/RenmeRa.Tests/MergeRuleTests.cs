@@ -111,12 +111,13 @@ namespace RenmeRa.Tests
             Settings.Default.AllowInternationalPhoneNumbers = false;
             try
             {
-                var c = Process(Name, "TEL;TYPE=WORK:+41 44 668 18 00", "TEL;TYPE=CELL:+33612345678", "TEL;TYPE=PAGER:+41 12", "TEL;TYPE=CAR:044 668 18 01");
+                var c = Process(Name, "TEL;TYPE=WORK:+41 44 668 18 00", "TEL;TYPE=CELL:+33612345678", "TEL;TYPE=PAGER:+41 12", "TEL;TYPE=CAR:044 668 18 01", "TEL;TYPE=HOME:+4112345678901234");
                 Assert.NotNull(c);
                 Assert.Equal("446681800", c.GetString("BusinessTelephoneNumber"));
                 Assert.Equal("612345678", c.GetString("MobileTelephoneNumber"));
                 Assert.Equal("+41 12", c.GetString("PagerNumber"));
                 Assert.NotNull(c.GetString("CarTelephoneNumber"));
+                Assert.Equal("+4112345678901234", c.GetString("HomeTelephoneNumber"));
             }
             finally { Settings.Default.AllowInternationalPhoneNumbers = true; }
         }

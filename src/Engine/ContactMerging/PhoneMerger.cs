@@ -84,7 +84,7 @@ namespace RenmeRa.Engine.ContactMerging {
               // ExtractPhoneNumber returns null when no country code split yields a valid number,
               // and throws for a number it cannot read; either way the number is kept unchanged.
               PhoneNumber phoneInfo = null;
-              try { phoneInfo = ExtractPhoneNumber(number); } catch (Exception e) when (e is NumberParseException || e is FormatException) { TraceUtil.TraceWarning(e); }
+              try { phoneInfo = ExtractPhoneNumber(number); } catch (NumberParseException e) { TraceUtil.TraceWarning(e); }
               if (phoneInfo != null) {
                 // NationalNumber is numeric, so leading zeros and formatting are dropped; for
                 // example "+41 44 123 45 67" becomes "441234567".
@@ -376,20 +376,25 @@ namespace RenmeRa.Engine.ContactMerging {
         // it, including the '+'.
         if (firstSpace > 0) {
           var countryCodeStr = number.Substring(0, firstSpace);
-          // Convert.ToInt32 accepts the leading '+', so "+41" gives 41; a non-numeric prefix
-          // throws FormatException.
-          int countryCode = System.Convert.ToInt32(countryCodeStr);
-          string probableRegion = PhoneNumberUtil.GetInstance().GetRegionCodeForCountryCode(countryCode);
-          PhoneNumber phoneNumber = PhoneNumberUtil.GetInstance().Parse(number, probableRegion);
-          if (PhoneNumberUtil.GetInstance().IsValidNumber(phoneNumber)) {
-            return phoneNumber;
+          // int.TryParse accepts the leading '+', so "+41" gives 41; a non-numeric prefix
+          // skips this split.
+          int countryCode;
+          if (int.TryParse(countryCodeStr, out countryCode)) {
+            string probableRegion = PhoneNumberUtil.GetInstance().GetRegionCodeForCountryCode(countryCode);
+            PhoneNumber phoneNumber = PhoneNumberUtil.GetInstance().Parse(number, probableRegion);
+            if (PhoneNumberUtil.GetInstance().IsValidNumber(phoneNumber)) {
+              return phoneNumber;
+            }
           }
         }
 
         // The strategy for numbers that are not space separated is to partition the number following (country code, rest)
         for (int i = 1; i < number.Length - 1; i++) {
           var countryCodeStr = number.Left(i + 1);
-          int countryCode = System.Convert.ToInt32(countryCodeStr);
+          int countryCode;
+          if (!int.TryParse(countryCodeStr, out countryCode)) {
+            break;
+          }
           string probableRegion = PhoneNumberUtil.GetInstance().GetRegionCodeForCountryCode(countryCode);
           PhoneNumber phoneNumber = PhoneNumberUtil.GetInstance().Parse(number, probableRegion);
           if (PhoneNumberUtil.GetInstance().IsValidNumber(phoneNumber)) {
