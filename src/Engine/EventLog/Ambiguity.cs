@@ -81,12 +81,18 @@ namespace RenmeRa.Engine.EventLog
 				ContactNames = new List<string>();
 				foreach(RdoContactItemPersistentReference reference in contactReferences)
 				{
-					_rdoContactItemPersistentReferences.Add(reference);
-
 					// The wrapper disposes the contact right after its name is read, so no COM
 					// object outlives the loop.
 					using (var contactItem = new ComWrapper<RDOContactItem>(reference.GetContactItem(session)))
+					{
+						if (contactItem.ComObject == null)
+						{
+							TraceUtil.TraceWarning("In Ambiguity: cannot retrieve one of the contact items, skip it");
+							continue;
+						}
+						_rdoContactItemPersistentReferences.Add(reference);
 						ContactNames.Add(contactItem.ComObject.FullName);
+					}
 				}
 			}
 			catch (Exception exception)
