@@ -424,10 +424,12 @@ namespace RenmeRa.Engine.EventLog
                     case CynevanLogEventPropertyType.CynevanPropertyAddressHomeOther:
                         value = contactItem.OtherAddress;
                         break;
-                    // For user properties this branch writes Value to the contact instead of
-                    // reading it, so the method returns an empty string and changes the contact.
+                    // For user properties this branch reads the property named by Value2, leaving
+                    // the empty string when the contact has no such property.
                     case CynevanLogEventPropertyType.CynevanPropertyUserProperty:
-                        contactItem.SetUserPropertyValue(Value2, Value);
+                        var userProperty = contactItem.UserProperties.Find(Value2);
+                        if (userProperty != null)
+                            value = Convert.ToString(userProperty.Value);
                         break;
                 }
             }
