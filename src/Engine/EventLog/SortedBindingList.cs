@@ -237,8 +237,8 @@ namespace RenmeRa.Engine.EventLog
                 //changed) and modify the sorting event to call this method instead
                 //of the one above.
                 this._isSorting = true;
-                this.OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
-                // OnListChanged catches its own exceptions, so this flag is always cleared once
+                this.BaseListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
+                // BaseListChanged catches its own exceptions, so this flag is always cleared once
                 // the event call returns.
                 this._isSorting = false;
 
