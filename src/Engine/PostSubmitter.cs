@@ -471,17 +471,6 @@ namespace RenmeRa.Engine
                     webRequest.ReadWriteTimeout = Settings.Default.MailAnalysisTimeout;
                     // Each post opens a fresh connection instead of reusing a pooled one.
                     webRequest.KeepAlive = false;
-
-                    // Passing false keeps the byte order mark out of the body, which would
-                    // otherwise corrupt the first form field.
-                    UTF8Encoding utf8Encoding = new UTF8Encoding(false);
-                    // Getting the request stream opens the connection now. Disposing the writer
-                    // closes the stream, and the body must be complete before GetResponse or
-                    // BeginGetResponse is called.
-                    using (StreamWriter streamWriter = new StreamWriter(webRequest.GetRequestStream(), utf8Encoding))
-                    {
-                        streamWriter.Write(postData);
-                    }
                 }
                 else
                 {
@@ -514,6 +503,20 @@ namespace RenmeRa.Engine
                 }
 
                 #endregion
+
+                if (Type == PostTypeEnum.Post)
+                {
+                    // Passing false keeps the byte order mark out of the body, which would
+                    // otherwise corrupt the first form field.
+                    UTF8Encoding utf8Encoding = new UTF8Encoding(false);
+                    // Getting the request stream opens the connection now. Disposing the writer
+                    // closes the stream, and the body must be complete before GetResponse or
+                    // BeginGetResponse is called.
+                    using (StreamWriter streamWriter = new StreamWriter(webRequest.GetRequestStream(), utf8Encoding))
+                    {
+                        streamWriter.Write(postData);
+                    }
+                }
 
                 #region Traces
 
@@ -703,7 +706,8 @@ namespace RenmeRa.Engine
                     // The request, item, session and callback travel in the async state object,
                     // because the completion runs on a thread-pool thread with no other link to
                     // them.
-                    webRequest.BeginGetResponse(OnAsynchronousPostComplete, new AsynchronousRequestCustomObject(webRequest, item, rdoSession, callback));
+                    IAsyncResult asyncResult = webRequest.BeginGetResponse(OnAsynchronousPostComplete, new AsynchronousRequestCustomObject(webRequest, item, rdoSession, callback));
+                    ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, OnAsynchronousPostTimeout, webRequest, webRequest.Timeout, true);
                 }
                 catch (ThreadAbortException)
                 {
@@ -726,11 +730,25 @@ namespace RenmeRa.Engine
         }
 
         /// <summary>
+        /// HttpWebRequest.Timeout does not bound BeginGetResponse, so a request still waiting when
+        /// it runs out is aborted here; its completion then sees the abort as an error.
+        /// </summary>
+        private static void OnAsynchronousPostTimeout(object state, bool timedOut)
+        {
+            HttpWebRequest request = state as HttpWebRequest;
+            if (timedOut && request != null)
+            {
+                request.Abort();
+            }
+        }
+
+        /// <summary>
         /// Traitment to be done when an asynchronous request will complete
         /// </summary>
         /// <param name="asyncResult">The object reference returned by HttpWebRequest.BeginGetResponse</param>
         private void OnAsynchronousPostComplete(IAsyncResult asyncResult)
         {
+            bool callbackInvoked = false;
             #region Traces
 
             try
@@ -747,7 +765,7 @@ namespace RenmeRa.Engine
                 string responseFromServer = string.Empty;
 
                 // EndGetResponse throws WebException on errors and timeouts. In that case the
-                // outer catch logs it and the completion callback is never called.
+                // outer catch logs it and calls the completion callback with an empty response.
                 using (HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(asyncResult))
                 {
                     Stopwatch.Stop();
@@ -794,6 +812,7 @@ namespace RenmeRa.Engine
                 #endregion
 
                 // A non-200 status still invokes the callback, but with an empty response string.
+                callbackInvoked = true;
                 customObject.CompletionCallback(customObject.Item, responseFromServer, customObject.RdoSession);
 
                 #region Traces
@@ -802,6 +821,21 @@ namespace RenmeRa.Engine
             catch (System.Exception ex)
             {
                 AddinModule.CurrentInstance.LogActivityException(ex);
+                if (!callbackInvoked)
+                {
+                    AsynchronousRequestCustomObject failedObject = asyncResult.AsyncState as AsynchronousRequestCustomObject;
+                    if (failedObject != null)
+                    {
+                        try
+                        {
+                            failedObject.CompletionCallback(failedObject.Item, string.Empty, failedObject.RdoSession);
+                        }
+                        catch (System.Exception callbackEx)
+                        {
+                            AddinModule.CurrentInstance.LogActivityException(callbackEx);
+                        }
+                    }
+                }
             }
 
             #endregion
