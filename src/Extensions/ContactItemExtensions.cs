@@ -155,7 +155,6 @@ namespace RenmeRa.Extensions
         {
           return true;
         }
-        AddinModule.CurrentInstance.CaltadexServerHasConnectivyProblems = false;
       }
       return false;
     }
@@ -179,13 +178,20 @@ namespace RenmeRa.Extensions
     {
       // The contact is written to a temporary file in vCard format and read back as text.
       var filename = Path.GetTempFileName();
-      // 6 .. olVCard
-      contactItem.SaveAs(filename, Outlook.OlSaveAsType.olVCard);
-      // Windows-1252 is the fallback encoding; the final argument lets a byte order mark in the
-      // file override it.
-      using (var sr = new StreamReader(filename, Encoding.GetEncoding("Windows-1252"), true))
+      try
       {
-        return sr.ReadToEnd();
+        // 6 .. olVCard
+        contactItem.SaveAs(filename, Outlook.OlSaveAsType.olVCard);
+        // Windows-1252 is the fallback encoding; the final argument lets a byte order mark in the
+        // file override it.
+        using (var sr = new StreamReader(filename, Encoding.GetEncoding("Windows-1252"), true))
+        {
+          return sr.ReadToEnd();
+        }
+      }
+      finally
+      {
+        File.Delete(filename);
       }
     }
 
