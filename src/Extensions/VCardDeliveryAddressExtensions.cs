@@ -300,9 +300,9 @@ namespace RenmeRa.Extensions
 
                 #region Check result
 
-                // Five counted fields return false, even when the street match came from a longer
+                // Five counted fields return false, unless the street match came from a longer
                 // street.
-                if (identicalFields == 5)
+                if (identicalFields == 5 && !newInformation)
                 {
                     // Addresses are identical
                     TraceUtil.TraceInformation(

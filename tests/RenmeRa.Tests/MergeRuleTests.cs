@@ -142,6 +142,8 @@ namespace RenmeRa.Tests
             var c = Process("TEL;TYPE=CELL:+1 917 555 0199", "ADR;TYPE=WORK:;;1 Main St;Springfield;IL;62701;USA", "ADR;TYPE=HOME:;;9 Elm Rd;Shelbyville;;;");
             Assert.Equal(new[] { "1 Main St", "Springfield", "62701", "USA", "9 Elm Rd", "Shelbyville" },
                 new[] { "BusinessAddressStreet", "BusinessAddressCity", "BusinessAddressPostalCode", "BusinessAddressCountry", "HomeAddressStreet", "HomeAddressCity" }.Select(c.GetString));
+            c = Process("ADR;TYPE=WORK:;;1 Main St Bldg B;Springfield;IL;62701;USA");
+            Assert.Equal("1 Main St Bldg B", c.GetString("BusinessAddressStreet"));
         }
 
         [Fact]
