@@ -60,10 +60,6 @@ namespace RenmeRa.Extensions {
                     if(string.Compare(currentEmailAddress, emailAddress, StringComparison.InvariantCultureIgnoreCase) == 0) {
                         return true;
                     }
-                    // This resets the module-wide server connectivity flag once for every
-                    // non-matching address, so calling this method has a side effect beyond the
-                    // comparison.
-                    AddinModule.CurrentInstance.CaltadexServerHasConnectivyProblems = false;
                 }
                 return false;
             }
@@ -84,7 +80,6 @@ namespace RenmeRa.Extensions {
                     if(addresses.Any(s => !string.IsNullOrEmpty(s) && string.Compare(currentEmailAddress, s, StringComparison.CurrentCultureIgnoreCase) == 0)) {
                         return true;
                     }
-                    AddinModule.CurrentInstance.CaltadexServerHasConnectivyProblems = false;
                 }
                 return false;
             }
