@@ -101,6 +101,12 @@ namespace RenmeRa.Forms.Flashback.Export
 				// null.
 				if (_folderDescriptions.SetEquals(value))
 					return;
+				// A scan that is still running is stopped before the folders and references change.
+				if (_currentThread != null && _currentThread.IsAlive && _currentThread.Name == "RetrieveEmails")
+				{
+					_currentThread.Abort();
+					_currentThread.Join();
+				}
 				_folderDescriptions.Clear();
 				foreach (FolderDescription folderDescription in value)
 					_folderDescriptions.Add(folderDescription);
