@@ -33,8 +33,8 @@ namespace RenmeRa.Tests
         }
 
         /// <summary>Delivers two mails with signatures and runs the export wizard as StartFlashbackExport opens it
-        /// (Show instead of ShowDialog, so that the test presses its buttons): Inbox only, then scan, sort, export,
-        /// upload and finish. Returns the result file that the server wrote beside the upload.</summary>
+        /// (Show instead of ShowDialog, so that the test presses its buttons): Inbox only, then scan, sort, export, an
+        /// upload that fails, the upload and finish. Returns the result file that the server wrote beside the upload.</summary>
         string Export()
         {
             if (_resultFile != null)
@@ -54,6 +54,14 @@ namespace RenmeRa.Tests
             });
             Next(wizard, "pageRetrieveProgress");
             Next(wizard, "pageExport");
+            // An upload that fails (nothing listens on the port) keeps the finish page locked; Back and Next upload again.
+            var urls = (Settings.Default.Url_FlashbackUpload_Prod, Settings.Default.Url_FlashbackUpload_Dev);
+            Settings.Default.Url_FlashbackUpload_Prod = Settings.Default.Url_FlashbackUpload_Dev = "http://127.0.0.1:1/flashback/upload";
+            Next(wizard, "wizardPageUpload");
+            _f.WaitFor(() => _f.Ui(() => AddinFixture.Field(form, "_webClientUpload")) == null);
+            Assert.False(_f.Ui(() => wizard.SelectedPage.AllowMoveNext));
+            (Settings.Default.Url_FlashbackUpload_Prod, Settings.Default.Url_FlashbackUpload_Dev) = urls;
+            _f.Ui(() => wizard.GoBack());
             Next(wizard, "wizardPageUpload");
             Next(wizard, "finishPage");
             // Back on the upload page starts no second upload; Next leads to the finish page again.

@@ -165,6 +165,7 @@ namespace RenmeRa.Forms.Flashback.Export {
       }
       catch (Exception e) {
         Addin.LogActivityException(e);
+        _traceListener = new TextWriterTraceListener(TextWriter.Null, "file");
       }
     }
 
@@ -234,7 +235,10 @@ namespace RenmeRa.Forms.Flashback.Export {
                     TraceInformation("Creating a description for store {0}", rdoStore.Name);
                     // A store whose description cannot be built is logged and skipped, so the
                     // remaining stores are still listed.
-                    _storeDescriptions.Add(new StoreDescription(rdoStore, sessionWrapper.Session, this));
+                    var browsedDescription = new StoreDescription(rdoStore, sessionWrapper.Session, this);
+                    lock (_storeDescriptions) {
+                      _storeDescriptions.Add(browsedDescription);
+                    }
                   }
                   catch (Exception e) {
                     Addin.LogActivityException(e);
@@ -279,6 +283,9 @@ namespace RenmeRa.Forms.Flashback.Export {
         }
       }
       foreach (var storeDescription in _storeDescriptions) {
+        if (storeDescription.TreeNode != null) {
+          continue;
+        }
         var storeNode = AddStoreNode(storeDescription, true);
         // Entry IDs are compared through the session rather than as strings, because two IDs for
         // the same store may differ in form.
@@ -538,7 +545,9 @@ namespace RenmeRa.Forms.Flashback.Export {
             _externalStores.Add(rdoPstStore);
             try {
               var storeDescription = new StoreDescription(rdoPstStore as RDOStore, Addin.RdoSession, this);
-              _storeDescriptions.Add(storeDescription);
+              lock (_storeDescriptions) {
+                _storeDescriptions.Add(storeDescription);
+              }
               // The added archive's store node is checked from code, so AfterCheck does not
               // cascade to its folders. The user still has to pick the folders to include.
               AddStoreNode(storeDescription, true).Checked = true;
@@ -867,8 +876,14 @@ namespace RenmeRa.Forms.Flashback.Export {
       }
       _webClientUpload.Dispose();
       _webClientUpload                   = null;
+      if (uploadFileCompletedEventArgs.Error != null) {
+        TraceError(uploadFileCompletedEventArgs.Error);
+        PageUpload_UpdateProgression(0, 0);
+        return;
+      }
       progressBarUpload.Value            =  progressBarUpload.Maximum;
-      // The finish page can be reached only after the upload completes without being cancelled.
+      // The finish page can be reached only after the upload completes without being cancelled or
+      // failing.
       wizardPageUpload.AllowMoveNext = true;
     }
 
