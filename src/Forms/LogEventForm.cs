@@ -239,9 +239,9 @@ namespace RenmeRa.Forms
             DataGridViewCell changedCell = changedRow.Cells[e.ColumnIndex];
 
             LogEventProperty property = _details[e.RowIndex];
-            // This assumes the stored Value is non-null. A change to the same text adds no
-            // backtrack entry.
-            if (!property.Value.Equals((String)changedCell.Value))
+            // A null stored Value or a null cell value is compared safely. A change to the same
+            // text adds no backtrack entry.
+            if (!Object.Equals(property.Value, (String)changedCell.Value))
             {
                // Edits are logged in order. A property edited twice adds two entries, and
                // EditedProperties folds them into one.
