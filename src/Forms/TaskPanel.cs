@@ -616,7 +616,11 @@ namespace RenmeRa.Forms
 				} else {
 					TraceUtil.TraceInformation( "CynevanTaskPanel catch change of AddinModule.AddinActive" );
 					if( Addin.AddinActive ) {
-						HideWarning();
+						if( TopWarningMessageIs( RenmeRa.Properties.Resources.ADDIN_IS_INACTIVE ) ) {
+							HideWarning();
+						} else {
+							RemoveWarningMessageFromStack( RenmeRa.Properties.Resources.ADDIN_IS_INACTIVE );
+						}
 					} else {
 						ShowWarning( RenmeRa.Properties.Resources.ADDIN_IS_INACTIVE );
 					}
@@ -723,12 +727,14 @@ namespace RenmeRa.Forms
 						new MethodInvoker(RdoSessionOnOnOfflineStateChange)
 					);
 				} else {
-					// The Outlook session going offline pushes a warning; going back online pops
-					// the top one.
+					// The Outlook session going offline pushes a warning; going back online removes
+					// the offline warning.
 					if( Addin.RdoSession.Offline ) {
 						ShowWarning( RenmeRa.Properties.Resources.SESSION_IS_OFFLINE );
-					} else {
+					} else if( TopWarningMessageIs( RenmeRa.Properties.Resources.SESSION_IS_OFFLINE ) ) {
 						HideWarning();
+					} else {
+						RemoveWarningMessageFromStack( RenmeRa.Properties.Resources.SESSION_IS_OFFLINE );
 					}
 				}
 			} catch( Exception ex ) {
