@@ -44,16 +44,17 @@ namespace RenmeRa.Extensions
                 if (folders != null)
                 {
                     newFolder = ((IRDOFolders) folders).Add(folderName, Outlook.OlDefaultFolders.olFolderContacts);
-                    // ShowAsOutlookAB is looked up by reflection and set only when the host major
+                    // ShowAsOutlookAB is set through late binding only when the host major
                     // version is 12 or higher; if the property is missing or read-only, the folder
                     // is still returned without it.
                     if (AddinModule.CurrentInstance.HostMajorVersion >= 12)
                     {
-                        var propInfo = newFolder.GetType().GetProperty("ShowAsOutlookAB");
-                        if (propInfo != null && propInfo.CanWrite)
+                        try
                         {
-                            propInfo.SetValue(newFolder, true, null);
+                            newFolder.GetType().InvokeMember("ShowAsOutlookAB", BindingFlags.SetProperty, null, newFolder, new object[] { true });
                         }
+                        catch (System.Runtime.InteropServices.COMException) { }
+                        catch (MissingMemberException) { }
                     }
                     // The new folder is returned unwrapped, so releasing it is left to the caller.
                     return newFolder;
