@@ -734,15 +734,15 @@ namespace RenmeRa
             // Custom window message IDs sent to the add-in module; any other ID is ignored.
             switch (e.Message)
             {
-                case 2025:
+                case WmEnableNetwork:
                     TraceUtil.TraceInformation("CYNEVAN has received a WmEnableNetwork message");
                     OnReactivateNetworkAvailability();
                     break;
-                case 2026:
+                case WmDisableNetwork:
                     TraceUtil.TraceInformation("CYNEVAN has received a WmDisableNetwork message");
                     OnDeactivateNetworkAvailability();
                     break;
-                case 2027:
+                case WmReinitializeBackstageviewAddressBooks:
                     TraceUtil.TraceInformation("CYNEVAN has received a WmReinitializeBackstageviewAddressBooks message");
                     BackstageView_UpdateAddressBook();
                     break;
