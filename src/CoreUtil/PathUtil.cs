@@ -45,7 +45,7 @@ namespace RenmeRa.CoreUtil
 
             if (!IsUncPath (baseUrl))
             {
-                // Mended: a URL takes '/' whatever the platform's separators (under Mono the
+                // A URL takes '/' whatever the platform's separators (under Mono the
                 // alternate separator is '\', which turned URLs into backslashed paths).
                 baseUrl = baseUrl.Replace ('\\', '/');
                 relativeUrl = relativeUrl.Replace ('\\', '/');

@@ -140,7 +140,7 @@ namespace RenmeRa.Forms
                 if (!DesignMode)
                 {
                     TraceUtil.TraceInformation("Loading UxTheme.dll");
-                    // Mended: without the Win32 loader (Mono) there is no theme module, as when
+                    // Without the Win32 loader (Mono) there is no theme module, as when
                     // UxTheme.dll is missing; the page is built all the same.
                     try { _hThemeModule = Win32NativeMethods.LoadLibrary("UxTheme.dll"); }
                     catch (Exception ex) when (ex is EntryPointNotFoundException || ex is DllNotFoundException) { }
@@ -898,7 +898,7 @@ namespace RenmeRa.Forms
                 }
                 catch (Exception ex) when (ex is EntryPointNotFoundException || ex is DllNotFoundException)
                 {
-                    // Mended: without user32 (Mono) the page keeps the size its host gives it.
+                    // Without user32 (Mono) the page keeps the size its host gives it.
                 }
                 finally
                 {

@@ -78,7 +78,7 @@ namespace RenmeRa.Forms
 		/// </summary>
 		private void InitializeRdoSession()
 		{
-			// Mended: the event logger is made at MAPI logon, just before the session; a panel
+			// The event logger is made at MAPI logon, just before the session; a panel
 			// loaded before then binds the event list now.
 			if( _logEvents == null ) {
 				BindEventList();

@@ -46,7 +46,7 @@ namespace RenmeRa.Forms.Flashback.Import
 				string downloadFolder;
 				// This fills downloadFolder with the user's Downloads path, which is used both for
 				// the default file and as the starting folder of the browse dialog.
-				// Mended: without shell32 (Mono), the Downloads folder of the user's profile.
+				// Without shell32 (Mono), the Downloads folder of the user's profile.
 				try { SHGetKnownFolderPath(KnownFolder.Downloads, 0, IntPtr.Zero, out downloadFolder); }
 				catch (DllNotFoundException) { downloadFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Downloads"); }
 				InitialImportDirectory = downloadFolder;
