@@ -677,7 +677,7 @@ namespace RenmeRa
                     nameSpace = OutlookApp.GetNamespace("MAPI");
                     if (nameSpace != null)
                     {
-                        if (HostMajorVersion >= 12)
+                        if (HostMajorVersion >= (int)OutlookVersionNumber.Outlook2007)
                         {
                             // For Outlook 2007 and above
                             var nsType = nameSpace.GetType();
@@ -704,7 +704,7 @@ namespace RenmeRa
                                     break;
                             }
                         }
-                        else if (HostMajorVersion >= 9)
+                        else if (HostMajorVersion >= (int)OutlookVersionNumber.Outlook2000)
                         {
                             var nsType = nameSpace.GetType();
                             isOutLookOnline = !Convert.ToBoolean(nsType.InvokeMember("Offline", BindingFlags.GetProperty, null, nameSpace, null));

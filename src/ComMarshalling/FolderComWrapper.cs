@@ -102,7 +102,7 @@ namespace RenmeRa.ComMarshalling
                     // ShowAsOutlookAB is set through late binding so a runtime object that does not
                     // expose the property is skipped, and only on host version 12 or
                     // later.
-                    if (AddinModule.CurrentInstance.HostMajorVersion >= 12)
+                    if (AddinModule.CurrentInstance.HostMajorVersion >= (int)OutlookVersionNumber.Outlook2007)
                     {
                         try
                         {

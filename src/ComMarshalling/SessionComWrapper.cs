@@ -160,7 +160,7 @@ namespace RenmeRa.ComMarshalling
           result.AutoLogoff = false;
           TraceUtil.TraceInformation("Copying model's MAPIOBJECT, set autologoff to false");
         }
-        else if (!addin.IsReactivatingNetwork && addin.HostMajorVersion > 9)
+        else if (!addin.IsReactivatingNetwork && addin.HostMajorVersion > (int)OutlookVersionNumber.Outlook2000)
         {
           // This branch runs only when there is no model MAPI object, the network is not being
           // reactivated and the host major version is above 9.

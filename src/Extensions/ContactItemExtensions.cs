@@ -395,7 +395,7 @@ namespace RenmeRa.Extensions
     public static void SaveBusinessCard(this RDOContactItem rdoContactItem, RDOSession rdoSession, string filename)
     {
       // 2007 and later
-      if (AddinModule.CurrentInstance.HostMajorVersion >= 12)
+      if (AddinModule.CurrentInstance.HostMajorVersion >= (int)OutlookVersionNumber.Outlook2007)
       {
         using (var outlookContactItem = new ComWrapper<Outlook.ContactItem>(rdoContactItem.GetOutlookContactItemFromRdoContactItem()))
         {

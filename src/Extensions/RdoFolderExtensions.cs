@@ -47,7 +47,7 @@ namespace RenmeRa.Extensions
                     // ShowAsOutlookAB is set through late binding only when the host major
                     // version is 12 or higher; if the property is missing or read-only, the folder
                     // is still returned without it.
-                    if (AddinModule.CurrentInstance.HostMajorVersion >= 12)
+                    if (AddinModule.CurrentInstance.HostMajorVersion >= (int)OutlookVersionNumber.Outlook2007)
                     {
                         try
                         {

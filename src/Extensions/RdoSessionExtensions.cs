@@ -77,7 +77,7 @@ namespace RenmeRa.Extensions
         public static object GetMapiObject(this RDOSession session)
         {
             var addin = AddinModule.CurrentInstance;
-            if (addin.HostMajorVersion <= 9) return null;
+            if (addin.HostMajorVersion <= (int)OutlookVersionNumber.Outlook2000) return null;
 
             return Utils.LateBoundPropertyGetHelper(session, "MAPIOBJECT");
         }
