@@ -1171,9 +1171,9 @@ namespace RenmeRa
                 // to open.
                 if (string.IsNullOrEmpty(url))
                 {
-                    using (var inputErrMsgBox = new PersonalPageLinkError())
+                    using (var linkErrorForm = new PersonalPageLinkError())
                     {
-                        inputErrMsgBox.ShowDialog();
+                        linkErrorForm.ShowDialog();
                     }
                 }
                 else

@@ -404,13 +404,13 @@ namespace RenmeRa
                     {
                         lang = "fr";
                     }
-                    string st = Settings.Default.SecretNumber;
+                    string token = Settings.Default.SecretNumber;
                     // Example: with root R, a French UI and secret number T, this gives
                     // "R/fr/?token=T&userId=M", where M is the main mail address. Without a secret
                     // number the token part is left out. Every UI language other than French gets
                     // "en".
-                    string page = string.IsNullOrEmpty(st) ? string.Format("{0}/{1}/?userId={2}", url, lang, Settings.Default.MainMailAddress) :
-                        string.Format("{0}/{1}/?token={2}&userId={3}", url,lang, st, Settings.Default.MainMailAddress);
+                    string page = string.IsNullOrEmpty(token) ? string.Format("{0}/{1}/?userId={2}", url, lang, Settings.Default.MainMailAddress) :
+                        string.Format("{0}/{1}/?token={2}&userId={3}", url,lang, token, Settings.Default.MainMailAddress);
                     return page;
                 }
                 catch (Exception exception)

@@ -160,8 +160,8 @@ namespace RenmeRa {
         /// </summary>
         private void RegistrationManager_OnStatusChangedToOutlookExists() {
             try {
-                using (OutlookAccountExistsWarning windowsAccountExistsWarning = new OutlookAccountExistsWarning(RegistrationManager.RegistrationMailAddress, RegistrationManager.LicenseValidityLimit, RegistrationManager.LicenseStatusAsString)) {
-                    DialogResult result = windowsAccountExistsWarning.ShowDialog();
+                using (OutlookAccountExistsWarning outlookAccountExistsWarning = new OutlookAccountExistsWarning(RegistrationManager.RegistrationMailAddress, RegistrationManager.LicenseValidityLimit, RegistrationManager.LicenseStatusAsString)) {
+                    DialogResult result = outlookAccountExistsWarning.ShowDialog();
                     switch (result) {
                         case DialogResult.Yes:
                             if (!RegistrationManager.TransferLicenseNow()) {

@@ -848,12 +848,12 @@ namespace RenmeRa
 		{
 			using (var contactList = SelectedContactItems)
 			{
-				bool hasMultipleSelection = false;
+				bool hasSelection = false;
 				bool hasSourceMail = false;
 
 				// The flag is true for any non-empty selection, even a single contact, so the
 				// popup is shown whenever at least one contact is selected.
-				hasMultipleSelection = contactList.Count > 0;
+				hasSelection = contactList.Count > 0;
 
 				// Stops at the first contact with a source mail. The remaining contacts are not
 				// checked, because one is enough to show "open source mail".
@@ -877,7 +877,7 @@ namespace RenmeRa
 					}
 				}
 
-				if (hasMultipleSelection)
+				if (hasSelection)
 				{
 					_adxCommandBarPopupContactItemPopup.Visible = true;
 					_adxCommandBarButtonContactItemOpenSourceMail.Visible = hasSourceMail;

@@ -122,7 +122,7 @@ namespace RenmeRa.AddinHelperObjects
 			}
 		}
 
-		private string GetLatestUpdateVersion(string versionInfo)
+		private string GetLatestUpdateUrl(string versionInfo)
 		{
 			int oldIndent = TraceUtil.IndentLevel;
 			try
@@ -399,7 +399,7 @@ namespace RenmeRa.AddinHelperObjects
 		private void SuspendTimer()
 		{
 			TraceUtil.TraceInformation("Stopping update timer");
-			_checkForUpdatesTimer.Change(-1, -1);
+			_checkForUpdatesTimer.Change(Timeout.Infinite, Timeout.Infinite);
 		}
 
 		/// <summary>
@@ -459,11 +459,11 @@ namespace RenmeRa.AddinHelperObjects
 						TraceUtil.TraceInformation("Current language = {0}", language);
 
 						// Subscribe to the DownloadStringCompleted.
-						using (WebClient versionInfo = new WebClient())
+						using (WebClient versionClient = new WebClient())
 						{
 							TraceUtil.TraceInformation("Looking for available update version from {0}", Addin.VersionUrl);
-							versionInfo.DownloadStringCompleted += VersionInfo_OnDownloadStringCompleted;
-							versionInfo.DownloadStringAsync(new Uri(Addin.VersionUrl));
+							versionClient.DownloadStringCompleted += VersionInfo_OnDownloadStringCompleted;
+							versionClient.DownloadStringAsync(new Uri(Addin.VersionUrl));
 						}
 					}
 				}
@@ -493,7 +493,7 @@ namespace RenmeRa.AddinHelperObjects
 
 				bool updateAvailable = false;
 
-				string updateUrl = GetLatestUpdateVersion(versionInfo);
+				string updateUrl = GetLatestUpdateUrl(versionInfo);
 
 				if (!string.IsNullOrEmpty(updateUrl))
 				{

@@ -964,11 +964,11 @@ namespace RenmeRa.Forms
                 }
 
                 // Blacklisted addresses   
-                var addr1 = _blacklistedAddresses.ToArray();
+                var addresses = _blacklistedAddresses.ToArray();
                 // The working copy is sorted before it is compared, and SequenceEqual is
                 // order-sensitive. So the add-in's list is taken to be sorted, and the same
                 // entries in another order count as a change.
-                if (!addr1.OrderBy(item => item).SequenceEqual(Addin.BlacklistedAddresses))
+                if (!addresses.OrderBy(item => item).SequenceEqual(Addin.BlacklistedAddresses))
                 {
                     // The add-in list is written and logged only when it differs, so an unchanged
                     // Apply adds no blacklist log entry.
@@ -979,8 +979,8 @@ namespace RenmeRa.Forms
                 }
 
                 // Blacklisted domains
-                var addr2 = _blacklistedDomains.ToArray();
-                if (!addr2.OrderBy(item => item).SequenceEqual(Addin.BlacklistedDomains))
+                var domains = _blacklistedDomains.ToArray();
+                if (!domains.OrderBy(item => item).SequenceEqual(Addin.BlacklistedDomains))
                 {
                     Addin.SetBlacklistedDomains(_blacklistedDomains);
 

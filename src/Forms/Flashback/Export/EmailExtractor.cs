@@ -329,17 +329,17 @@ namespace RenmeRa.Forms.Flashback.Export
 										// The text is gathered in the builder and written only
 										// after every field has been read. A failing mail
 										// therefore leaves no partial record in the file.
-										using (MailComWrapper wrle = new MailComWrapper(mailReference.GetMail(session.Session)))
+										using (MailComWrapper mailWrapper = new MailComWrapper(mailReference.GetMail(session.Session)))
 										{
 											sb.AppendFormat("StoreId: {0}", mailReference.StoreId).AppendLine();
 											sb.AppendFormat("MailId: {0}", mailReference.EntryId).AppendLine();
-											sb.AppendFormat("From: {0}", wrle.SenderNameAndAddress).AppendLine();
-											sb.AppendFormat("To: {0}", wrle.To).AppendLine();
+											sb.AppendFormat("From: {0}", mailWrapper.SenderNameAndAddress).AppendLine();
+											sb.AppendFormat("To: {0}", mailWrapper.To).AppendLine();
 											// The "u" format writes yyyy-MM-dd HH:mm:ssZ and does
 											// not convert the value to UTC.
 											sb.AppendFormat("Date: {0:u}", mailReference.ReceivedDateTime).AppendLine();
-											sb.AppendFormat("Subject: {0}", wrle.Subject).AppendLine();
-											sb.AppendLine(wrle.HtmlBody);
+											sb.AppendFormat("Subject: {0}", mailWrapper.Subject).AppendLine();
+											sb.AppendLine(mailWrapper.HtmlBody);
 										}
 										// The same fixed line follows every record.
 										sb.AppendLine("CaltadexCaltadexCaltadexCaltadexCaltadexCaltadexCaltadexCaltadexCaltadexCaltadex");
@@ -437,13 +437,13 @@ namespace RenmeRa.Forms.Flashback.Export
 						// RDO item collections are 1-based.
 						for (int i = 1; i <= folderItems.Count; i++)
 						{
-							using (MailComWrapper trme = new MailComWrapper(folderItems[i]))
+							using (MailComWrapper itemWrapper = new MailComWrapper(folderItems[i]))
 							{
 								// Items that are not mail count neither as processed nor as
 								// ignored.
-								if( ! trme.IsMail )
+								if( ! itemWrapper.IsMail )
 									continue;
-								RDOMail mail = trme.Mail;
+								RDOMail mail = itemWrapper.Mail;
 								if (mail != null)
 								{
 									string mailId = mail.EntryID;

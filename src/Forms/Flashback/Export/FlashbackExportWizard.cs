@@ -321,13 +321,13 @@ namespace RenmeRa.Forms.Flashback.Export {
     }
 
     private void LinkLabelLearnMore_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e) {
-      var tempStr = Addin.FlashbackPageUrl;
-      if (string.IsNullOrEmpty(tempStr)) {
-        using (var form2 = new PersonalPageLinkError()) {
-          form2.ShowDialog();
+      var flashbackPageUrl = Addin.FlashbackPageUrl;
+      if (string.IsNullOrEmpty(flashbackPageUrl)) {
+        using (var errorForm = new PersonalPageLinkError()) {
+          errorForm.ShowDialog();
         }
       } else {
-        Process.Start(tempStr);
+        Process.Start(flashbackPageUrl);
       }
     }
 
@@ -918,14 +918,14 @@ namespace RenmeRa.Forms.Flashback.Export {
     }
 
     private void ButtonUpload_Click(object sender, EventArgs e) {
-      var tempStr = Addin.FlashbackPageUrl;
-      if (string.IsNullOrEmpty(tempStr)) {
-        using (var form2 = new PersonalPageLinkError()) {
-          form2.ShowDialog();
+      var flashbackPageUrl = Addin.FlashbackPageUrl;
+      if (string.IsNullOrEmpty(flashbackPageUrl)) {
+        using (var errorForm = new PersonalPageLinkError()) {
+          errorForm.ShowDialog();
         }
       }
       else {
-        Process.Start(tempStr);
+        Process.Start(flashbackPageUrl);
       }
     }
 
