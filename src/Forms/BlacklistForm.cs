@@ -15,8 +15,8 @@ namespace RenmeRa.Forms {
 		/// Kept in insertion order; edits append at the end. Only the ListBox shows entries sorted,
 		/// because its Sorted property is true.
 		/// </summary>
-		private readonly List<string> _sortedDomains;
-		private readonly List<string> _sortedAddresses;
+		private readonly List<string> _domains;
+		private readonly List<string> _addresses;
 
 		private IContainer components;
 		private Label label1;
@@ -42,10 +42,10 @@ namespace RenmeRa.Forms {
 				// Must run before the AddRange calls, because the list boxes are created here.
 				InitializeComponent();
 				InitializeAddinSpecificComponents();
-				_sortedDomains = new List<string>(domains);
-				domainListBox.Items.AddRange(_sortedDomains.ToArray());
-				_sortedAddresses = new List<string>(addresses);
-				addressListBox.Items.AddRange(_sortedAddresses.ToArray());
+				_domains = new List<string>(domains);
+				domainListBox.Items.AddRange(_domains.ToArray());
+				_addresses = new List<string>(addresses);
+				addressListBox.Items.AddRange(_addresses.ToArray());
 			}
 			catch (Exception ex) {
 				AddinModule.CurrentInstance.LogActivityException(ex);
@@ -66,15 +66,15 @@ namespace RenmeRa.Forms {
 				if (addForm.ShowDialog() != DialogResult.OK) {
 					return;
 				}
-				if (_sortedDomains.Contains(addForm.Input)) {
+				if (_domains.Contains(addForm.Input)) {
 					MessageBox.Show(Properties.Resources.DOMAIN_ALREADY_BLACKLISTED, Properties.Resources.CYNEVAN_BLACKLIST_MANAGEMENT);
 				}
 				else {
-					_sortedDomains.Add(addForm.Input);
+					_domains.Add(addForm.Input);
 					// Clearing and re-adding keeps the ListBox identical to the backing list; the
 					// sorted ListBox orders the items itself.
 					domainListBox.Items.Clear();
-					domainListBox.Items.AddRange(_sortedDomains.ToArray());
+					domainListBox.Items.AddRange(_domains.ToArray());
 				}
 			}
 			catch (Exception ex) {
@@ -92,10 +92,10 @@ namespace RenmeRa.Forms {
 				if (editForm.ShowDialog() != DialogResult.OK) {
 					return;
 				}
-				_sortedDomains.Remove(domain);
-				_sortedDomains.Add(editForm.Input);
+				_domains.Remove(domain);
+				_domains.Add(editForm.Input);
 				domainListBox.Items.Clear();
-				domainListBox.Items.AddRange(_sortedDomains.ToArray());
+				domainListBox.Items.AddRange(_domains.ToArray());
 			}
 			catch (Exception ex) {
 				AddinModule.CurrentInstance.LogActivityException(ex);
@@ -110,9 +110,9 @@ namespace RenmeRa.Forms {
 		private void RemoveDomains (IEnumerable<string> domains) {
 			try {
 				foreach (var domain in domains) {
-					_sortedDomains.Remove(domain);
+					_domains.Remove(domain);
 					domainListBox.Items.Clear();
-					domainListBox.Items.AddRange(_sortedDomains.ToArray());
+					domainListBox.Items.AddRange(_domains.ToArray());
 				}
 			}
 			catch (Exception ex) {
@@ -133,13 +133,13 @@ namespace RenmeRa.Forms {
 				if (addForm.ShowDialog() != DialogResult.OK) {
 					return;
 				}
-				if (_sortedAddresses.Contains(addForm.Input)) {
+				if (_addresses.Contains(addForm.Input)) {
 					MessageBox.Show(Properties.Resources.ADDRESS_ALREADY_BLACKLISTED, Properties.Resources.CYNEVAN_BLACKLIST_MANAGEMENT);
 				}
 				else {
-					_sortedAddresses.Add(addForm.Input);
+					_addresses.Add(addForm.Input);
 					addressListBox.Items.Clear();
-					addressListBox.Items.AddRange(_sortedAddresses.ToArray());
+					addressListBox.Items.AddRange(_addresses.ToArray());
 				}
 			}
 			catch (Exception ex) {
@@ -156,10 +156,10 @@ namespace RenmeRa.Forms {
 				if (editForm.ShowDialog() != DialogResult.OK) {
 					return;
 				}
-				_sortedAddresses.Remove(address);
-				_sortedAddresses.Add(editForm.Input);
+				_addresses.Remove(address);
+				_addresses.Add(editForm.Input);
 				addressListBox.Items.Clear();
-				addressListBox.Items.AddRange(_sortedAddresses.ToArray());
+				addressListBox.Items.AddRange(_addresses.ToArray());
 			}
 			catch (Exception ex) {
 				AddinModule.CurrentInstance.LogActivityException(ex);
@@ -173,9 +173,9 @@ namespace RenmeRa.Forms {
 		private void RemoveAddresses (IEnumerable<string> addresses) {
 			try {
 				foreach (var address in addresses) {
-					_sortedAddresses.Remove(address);
+					_addresses.Remove(address);
 					addressListBox.Items.Clear();
-					addressListBox.Items.AddRange(_sortedAddresses.ToArray());
+					addressListBox.Items.AddRange(_addresses.ToArray());
 				}
 			}
 			catch (Exception ex) {
@@ -425,13 +425,13 @@ namespace RenmeRa.Forms {
 		/// </summary>
 		public List<string> Domains {
 			get {
-				return _sortedDomains;
+				return _domains;
 			}
 		}
 
 		public List<string> Addresses {
 			get {
-				return _sortedAddresses;
+				return _addresses;
 			}
 		}
 		#endregion

@@ -339,16 +339,16 @@ namespace RenmeRa.Forms.Flashback.Import
 			progressBar.Update();
 		}
 
-		public void ReportProgressImport(int percentage)
+		public void ReportProgressImport(int processedCount)
 		{
 			if (InvokeRequired)
 			{
-				BeginInvoke(new MethodInvoker(() => ReportProgressImport(percentage)));
+				BeginInvoke(new MethodInvoker(() => ReportProgressImport(processedCount)));
 				return;
 			}
 
-			pageMergeProgression.IntroductionText = string.Format(Resources.FLASHBACK_IMPORT_FMT, percentage, progressBar.Maximum);
-			progressBar.Value = percentage;
+			pageMergeProgression.IntroductionText = string.Format(Resources.FLASHBACK_IMPORT_FMT, processedCount, progressBar.Maximum);
+			progressBar.Value = processedCount;
 			progressBar.Update();
 		}
 
