@@ -34,7 +34,7 @@ namespace RenmeRa.CoreUtil
             try
             {
                 // A LogBehaviour of 0 selects buffered mode.
-                _bufferedTrace = Settings.Default.LogBehaviour == 0;
+                _bufferedTrace = Settings.Default.LogBehaviour == (int)LoggingBehaviour.Buffered;
                 _cache = new StringStore();
                 if (_bufferedTrace)
                 {
@@ -80,14 +80,14 @@ namespace RenmeRa.CoreUtil
         {
             if (propertyChangedEventArgs.PropertyName == "LogBehaviour")
             {
-                var saveToDisk = Settings.Default.LogBehaviour == 0;
+                var buffered = Settings.Default.LogBehaviour == (int)LoggingBehaviour.Buffered;
                 // Acts only when the mode actually changes, so no second timer is started while
                 // one is already running.
-                if (_bufferedTrace == saveToDisk)
+                if (_bufferedTrace == buffered)
                 {
                     return;
                 }
-                _bufferedTrace = saveToDisk;
+                _bufferedTrace = buffered;
                 if (_bufferedTrace)
                 {
                     TraceUtil.TraceInformation("Switching to buffered logging.");
