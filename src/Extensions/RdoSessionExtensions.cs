@@ -76,8 +76,7 @@ namespace RenmeRa.Extensions
         /// </summary>
         public static object GetMapiObject(this RDOSession session)
         {
-            var addin = AddinModule.CurrentInstance;
-            if (addin.HostMajorVersion <= (int)OutlookVersionNumber.Outlook2000) return null;
+            if (AddinModule.CurrentInstance.HostMajorVersion <= (int)OutlookVersionNumber.Outlook2000) return null;
 
             return Utils.LateBoundPropertyGetHelper(session, "MAPIOBJECT");
         }
@@ -142,8 +141,7 @@ namespace RenmeRa.Extensions
                 // false.
                 using (var comFolder = new ComWrapper<RDOFolder>(session.GetFolderFromPath(folder)))
                 {
-                    var rdoFolder = comFolder.ComObject;
-                    return CanCreateContactItemInFolder(session, rdoFolder);
+                    return CanCreateContactItemInFolder(session, comFolder.ComObject);
                 }
             }
             catch (Exception ex)

@@ -94,10 +94,8 @@ namespace RenmeRa.Extensions {
         /// </summary>
         public static bool HasNewEmailAddress(this vCard vcard, RDOContactItem contact) {
             try {
-                bool ret = vcard.EmailAddresses.Any(e => !new[] { contact.Email1Address, contact.Email2Address, contact.Email3Address }
-                                                               .Contains(e.Address, StringComparer.CurrentCultureIgnoreCase));
-
-                return ret;
+                return vcard.EmailAddresses.Any(e => !new[] { contact.Email1Address, contact.Email2Address, contact.Email3Address }
+                                                           .Contains(e.Address, StringComparer.CurrentCultureIgnoreCase));
             }
             catch(Exception error) {
                 AddinModule.CurrentInstance.LogActivityException(error);
@@ -330,8 +328,7 @@ namespace RenmeRa.Extensions {
 
         public static bool HasSocialNetworkIdentifiers(this vCard vcard) {
             try {
-                var extendedTypes = vcard.ExtendedTypes.FilterWithTypeRadix("ID");
-                return extendedTypes.Count > 0;
+                return vcard.ExtendedTypes.FilterWithTypeRadix("ID").Count > 0;
             }
             catch(Exception e) {
                 AddinModule.CurrentInstance.LogActivityException(e);
@@ -343,8 +340,7 @@ namespace RenmeRa.Extensions {
             try {
                 // This filters on "URL:" with a colon, while ExtendedUrls filters on "URL", so the
                 // two can select different sets of extended types.
-                var extendedTypes = vcard.ExtendedTypes.FilterWithTypeRadix("URL:");
-                return extendedTypes.Count > 0;
+                return vcard.ExtendedTypes.FilterWithTypeRadix("URL:").Count > 0;
             }
             catch(Exception e) {
                 AddinModule.CurrentInstance.LogActivityException(e);

@@ -887,9 +887,7 @@ namespace RenmeRa.Engine.ContactMerging
 			rtfCaltadexMentionBuilder.Append(RtfContactFooter);
 			rtfCaltadexMentionBuilder.Append(@"}");
 
-			string rtfCaltadexMention = rtfCaltadexMentionBuilder.ToString();
-
-			return rtfCaltadexMention;
+			return rtfCaltadexMentionBuilder.ToString();
 		}
 
 		const string RtfContactHeaderStart = @"\viewkind4\uc1\pard\b\f0\fs20";

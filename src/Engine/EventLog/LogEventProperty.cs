@@ -450,8 +450,7 @@ namespace RenmeRa.Engine.EventLog
             var type = CynevanLogEventPropertyType.CynevanPropertyNone;
             try
             {
-                var propertyType = addressType;
-                switch (propertyType)
+                switch (addressType)
                 {
                     case rdoMailingAddress.rdoBusiness:
                         type = CynevanLogEventPropertyType.CynevanPropertyAddressBusiness;

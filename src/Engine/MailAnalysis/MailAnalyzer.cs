@@ -631,8 +631,7 @@ namespace RenmeRa.Engine.MailAnalysis
         {
             try
             {
-                var propertyChanged = PropertyChanged;
-                propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
             }
             catch (Exception exception)
             {
