@@ -55,10 +55,10 @@ namespace RenmeRa.Extensions
             {
                 if (userPropertyWrapper.ComObject != null)
                 {
-                    string entryIdSpacedEntryId = userPropertyWrapper.ComObject.Value;
-                    if (entryIdSpacedEntryId != null)
+                    string entryIdAndStoreId = userPropertyWrapper.ComObject.Value;
+                    if (entryIdAndStoreId != null)
                     {
-                        string[] ids = entryIdSpacedEntryId.Split(',');
+                        string[] ids = entryIdAndStoreId.Split(',');
                         if (ids.Length == 2)
                             sourceMail = rdoSession.GetMessageFromID(ids[0], ids[1]);
                     }

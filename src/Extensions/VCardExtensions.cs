@@ -199,10 +199,10 @@ namespace RenmeRa.Extensions {
 
             StringCollection urls = new StringCollection();
             try {
-                var xurlxids = vcard.ExtendedTypes.FilterWithTypeRadix("URL");
+                var xUrlTypes = vcard.ExtendedTypes.FilterWithTypeRadix("URL");
 
-                foreach(vCardExtendedType xurlxid in xurlxids) {
-                    urls.Add(xurlxid.Value);
+                foreach(vCardExtendedType xUrlType in xUrlTypes) {
+                    urls.Add(xUrlType.Value);
                 }
                 urls.AddRange(vcard.GetTypedUrls().Select(typedUrl => typedUrl.Identifier).ToArray());
             }

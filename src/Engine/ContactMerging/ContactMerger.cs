@@ -275,11 +275,11 @@ namespace RenmeRa.Engine.ContactMerging
 				// and the method returns before first and last name are set.
 				if (!hasGivenName && !hasFamilyName)
 				{
-					string senderEmailAddress = _mailItem.GetRealSenderName();
+					string senderName = _mailItem.GetRealSenderName();
 
-					TraceUtil.TraceInformation("The signature contains no name information, reuse the sender's email address {0}", senderEmailAddress);
-					_contactItem.FullName = senderEmailAddress;
-					_cynevanMergeProperties.Add(new LogEventProperty(CynevanLogEventPropertyType.CynevanPropertyFullName, senderEmailAddress));
+					TraceUtil.TraceInformation("The signature contains no name information, reuse the sender's name {0}", senderName);
+					_contactItem.FullName = senderName;
+					_cynevanMergeProperties.Add(new LogEventProperty(CynevanLogEventPropertyType.CynevanPropertyFullName, senderName));
 
 					_contactItem.Save();
 					return true;
@@ -845,13 +845,13 @@ namespace RenmeRa.Engine.ContactMerging
 
 						using (ComWrapper<RDOUserProperty> userPropertyWrapper = new ComWrapper<RDOUserProperty>(userProperty))
 						{
-							RDOUserProperty creationDateUserProperty = userPropertyWrapper.ComObject;
-							if (creationDateUserProperty != null)
+							RDOUserProperty dateUserProperty = userPropertyWrapper.ComObject;
+							if (dateUserProperty != null)
 							{
-								creationDateUserProperty.Printable = false;
+								dateUserProperty.Printable = false;
 								// The "D" long date format follows the current culture, so the
 								// stored text differs between locales.
-								creationDateUserProperty.Value = DateTime.Now.ToString("D");
+								dateUserProperty.Value = DateTime.Now.ToString("D");
 								_contactItem.Save();
 							}
 						}

@@ -1406,8 +1406,8 @@ namespace RenmeRa.Engine.MailAnalysis
                 var caltadexOutputObj = JsonConvert.DeserializeObject<CaltadexOutput>(response);
                 TraceUtil.TraceInformation("CYNEVAN response for {1} = {0}", caltadexOutputObj, caltadexMailId);
 
-                var temp = caltadexOutputObj.signature;
-                if (string.IsNullOrEmpty(temp))
+                var signature = caltadexOutputObj.signature;
+                if (string.IsNullOrEmpty(signature))
                 {
                     Addin.LogActivity(LogActivityType.NoSignatureFound, "CYNEVAN found no signature for {0}", caltadexMailId);
                     return null;
@@ -1419,9 +1419,9 @@ namespace RenmeRa.Engine.MailAnalysis
 
                 // The server's "SOURCE:CALTADEX" marker is replaced by a URL before the text is
                 // parsed as a vCard.
-                temp = temp.Replace("SOURCE:CALTADEX", "SOURCE:http://www.vendor.example");
-                temp = Regex.Replace(temp, UrlProtocolPattern, "$1://");
-                return temp.ToVCard();
+                signature = signature.Replace("SOURCE:CALTADEX", "SOURCE:http://www.vendor.example");
+                signature = Regex.Replace(signature, UrlProtocolPattern, "$1://");
+                return signature.ToVCard();
             }
         }
 
