@@ -611,21 +611,21 @@ namespace RenmeRa.Engine.ContactMerging
 					}
 				}
 
-				bool changeInTypedUrl = false;
+				bool changeInSocialNetworkIdentifiers = false;
 				foreach (SocialNetworkIdentifier socialNetworkIdentifier in _vcard.GetSocialNetworkIdentifiers())
 				{
 					if (!previousSocialNetworkIdentifiers.ContainsKey(socialNetworkIdentifier.Type))
 					{
 						previousSocialNetworkIdentifiers[socialNetworkIdentifier.Type] =
 							new HashSet<string>(new[] {socialNetworkIdentifier.Identifier});
-						changeInTypedUrl = true;
+						changeInSocialNetworkIdentifiers = true;
 					}
 					else
 					{
 						int initialCount = previousSocialNetworkIdentifiers[socialNetworkIdentifier.Type].Count;
 						previousSocialNetworkIdentifiers[socialNetworkIdentifier.Type].Add(
 							socialNetworkIdentifier.Identifier);
-						changeInTypedUrl |= previousSocialNetworkIdentifiers[socialNetworkIdentifier.Type].Count >
+						changeInSocialNetworkIdentifiers |= previousSocialNetworkIdentifiers[socialNetworkIdentifier.Type].Count >
 						                   initialCount;
 					}
 				}
@@ -633,16 +633,16 @@ namespace RenmeRa.Engine.ContactMerging
 
 				// This returns true after writing, unlike the typed URL merge, so new social
 				// identifiers alone are enough to trigger the save in Merge.
-				if (changeInTypedUrl)
+				if (changeInSocialNetworkIdentifiers)
 				{
 					TraceUtil.TraceInformation("There is a change in social network identifiers");
-					foreach (string urlType in previousSocialNetworkIdentifiers.Keys)
+					foreach (string networkType in previousSocialNetworkIdentifiers.Keys)
 					{
-						SocialNetworkIdentifier typedUrl =
-							new SocialNetworkIdentifier(urlType, String.Join(",", previousSocialNetworkIdentifiers[urlType]));
-						_contactItem.SetSocialNetworkIdentifier(typedUrl);
+						SocialNetworkIdentifier identifier =
+							new SocialNetworkIdentifier(networkType, String.Join(",", previousSocialNetworkIdentifiers[networkType]));
+						_contactItem.SetSocialNetworkIdentifier(identifier);
 						_cynevanMergeProperties.Add(new LogEventProperty(CynevanLogEventPropertyType.CynevanPropertyUserProperty,
-						                                             typedUrl.Identifier, typedUrl.Type));
+						                                             identifier.Identifier, identifier.Type));
 					}
 					return true;
 				}
