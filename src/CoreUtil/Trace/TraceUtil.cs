@@ -113,15 +113,9 @@ namespace RenmeRa.CoreUtil.Trace
 				{
 					return;
 				}
-				IndentInformation info = CurrentThreadIndentInformation;
-				if (info.Level != value)
-				{
-					info.Level = value;
-					lock (IndentInformations)
-					{
-						IndentInformations[CurrentThreadName] = info;
-					}
-				}
+				// The entry is the one the dictionary holds for this thread, so setting its level
+				// is enough.
+				CurrentThreadIndentInformation.Level = value;
 			}
 		}
 
