@@ -1,9 +1,7 @@
 namespace RenmeRa.ComMarshalling
 {
-    using System.Reflection;
-
     using Redemption;
-    using Outlook = Microsoft.Office.Interop.Outlook;
+    using RenmeRa.Extensions;
 
     class FolderComWrapper : ComWrapper<RDOFolder>
     {
@@ -78,43 +76,12 @@ namespace RenmeRa.ComMarshalling
         }
 
         /// <summary>
-        /// Returns null without creating anything when the session is offline, after showing a
-        /// modal error to the user.
+        /// The same as RdoFolderExtensions.AddContactFolder on this folder: null without creating
+        /// anything when the session is offline, after showing a modal error to the user.
         /// </summary>
         public RDOFolder AddContactFolder(string folderName, RDOSession rdoSession)
         {
-            if(rdoSession.Offline)
-            {
-                using (RenmeRa.Forms.Messages.Error.ExchangeDisconnectedError f = new RenmeRa.Forms.Messages.Error.ExchangeDisconnectedError())
-                {
-                    f.ShowDialog();
-                }
-                return null;
-            }
-
-            RDOFolder outputFolder = null;
-            using (ComWrapper<RDOFolders> folders = new ComWrapper<RDOFolders>(this.Folder.Folders))
-            {
-                RDOFolders comFolders = folders.ComObject;
-                if (comFolders != null)
-                {
-                    outputFolder = comFolders.Add(folderName, Outlook.OlDefaultFolders.olFolderContacts);
-                    // ShowAsOutlookAB is set through late binding so a runtime object that does not
-                    // expose the property is skipped, and only on host version 12 or
-                    // later.
-                    if (AddinModule.CurrentInstance.HostMajorVersion >= (int)OutlookVersionNumber.Outlook2007)
-                    {
-                        try
-                        {
-                            outputFolder.GetType().InvokeMember("ShowAsOutlookAB", BindingFlags.SetProperty, null, outputFolder, new object[] { true });
-                        }
-                        catch (System.Runtime.InteropServices.COMException) { }
-                        catch (System.MissingMemberException) { }
-                    }
-                    
-                }
-            }
-            return outputFolder;
+            return this.Folder.AddContactFolder(folderName, rdoSession);
         }
     }
 }
