@@ -749,15 +749,15 @@ namespace RenmeRa.Engine
         private void OnAsynchronousPostComplete(IAsyncResult asyncResult)
         {
             bool callbackInvoked = false;
+            // This runs on a thread-pool thread, so the callback must not assume it is on the UI
+            // thread.
+            AsynchronousRequestCustomObject customObject = asyncResult.AsyncState as AsynchronousRequestCustomObject;
             #region Traces
 
             try
             {
                 #endregion
 
-                // This runs on a thread-pool thread, so the callback must not assume it is on the
-                // UI thread.
-                AsynchronousRequestCustomObject customObject = (AsynchronousRequestCustomObject)asyncResult.AsyncState;
                 HttpWebRequest request = customObject.Request;
 
                 #region Get CYNEVAN server response
@@ -821,19 +821,15 @@ namespace RenmeRa.Engine
             catch (System.Exception ex)
             {
                 AddinModule.CurrentInstance.LogActivityException(ex);
-                if (!callbackInvoked)
+                if (!callbackInvoked && customObject != null)
                 {
-                    AsynchronousRequestCustomObject failedObject = asyncResult.AsyncState as AsynchronousRequestCustomObject;
-                    if (failedObject != null)
+                    try
                     {
-                        try
-                        {
-                            failedObject.CompletionCallback(failedObject.Item, string.Empty, failedObject.RdoSession);
-                        }
-                        catch (System.Exception callbackEx)
-                        {
-                            AddinModule.CurrentInstance.LogActivityException(callbackEx);
-                        }
+                        customObject.CompletionCallback(customObject.Item, string.Empty, customObject.RdoSession);
+                    }
+                    catch (System.Exception callbackEx)
+                    {
+                        AddinModule.CurrentInstance.LogActivityException(callbackEx);
                     }
                 }
             }
