@@ -293,6 +293,19 @@ namespace RenmeRa.Forms
 			}
 		}
 		
+		/// <summary>
+		/// A warning that no longer applies is popped if it is on top; otherwise every copy of it
+		/// is removed from deeper in the stack, so it does not reappear later.
+		/// </summary>
+		private void HideWarning( string text )
+		{
+			if( TopWarningMessageIs( text ) ) {
+				HideWarning();
+			} else {
+				RemoveWarningMessageFromStack( text );
+			}
+		}
+		
 		private void DisplayWarningMessage( WarningMessage warningMessage )
 		{
 			try {
@@ -616,11 +629,7 @@ namespace RenmeRa.Forms
 				} else {
 					TraceUtil.TraceInformation( "CynevanTaskPanel catch change of AddinModule.AddinActive" );
 					if( Addin.AddinActive ) {
-						if( TopWarningMessageIs( RenmeRa.Properties.Resources.ADDIN_IS_INACTIVE ) ) {
-							HideWarning();
-						} else {
-							RemoveWarningMessageFromStack( RenmeRa.Properties.Resources.ADDIN_IS_INACTIVE );
-						}
+						HideWarning( RenmeRa.Properties.Resources.ADDIN_IS_INACTIVE );
 					} else {
 						ShowWarning( RenmeRa.Properties.Resources.ADDIN_IS_INACTIVE );
 					}
@@ -698,14 +707,7 @@ namespace RenmeRa.Forms
 					ShowWarning( RenmeRa.Properties.Resources.WTNPANEL_CONNECTIVITY_PROBLEMS );
 				} else {
 					TraceUtil.TraceInformation( "There is no more connectivity problem" );
-					// A cleared connectivity problem is popped if it is on top. Otherwise every
-					// copy of it is removed from deeper in the stack, so it does not reappear
-					// later.
-					if( TopWarningMessageIs( RenmeRa.Properties.Resources.WTNPANEL_CONNECTIVITY_PROBLEMS ) ) {
-						HideWarning();
-					} else {
-						RemoveWarningMessageFromStack( RenmeRa.Properties.Resources.WTNPANEL_CONNECTIVITY_PROBLEMS );
-					}
+					HideWarning( RenmeRa.Properties.Resources.WTNPANEL_CONNECTIVITY_PROBLEMS );
 				}
 			} catch( Exception ex ) {
 				Addin.LogActivityException(ex);
@@ -731,10 +733,8 @@ namespace RenmeRa.Forms
 					// the offline warning.
 					if( Addin.RdoSession.Offline ) {
 						ShowWarning( RenmeRa.Properties.Resources.SESSION_IS_OFFLINE );
-					} else if( TopWarningMessageIs( RenmeRa.Properties.Resources.SESSION_IS_OFFLINE ) ) {
-						HideWarning();
 					} else {
-						RemoveWarningMessageFromStack( RenmeRa.Properties.Resources.SESSION_IS_OFFLINE );
+						HideWarning( RenmeRa.Properties.Resources.SESSION_IS_OFFLINE );
 					}
 				}
 			} catch( Exception ex ) {
