@@ -994,9 +994,12 @@ namespace RenmeRa.Engine.ContactMerging
 			{
 				string value = (string)extendedType.Value;
 				// The value is split at the first colon into network type and identifier. A value
-				// with no colon gives -1 here, so Substring(0, -1) throws and stops the whole
-				// extraction.
+				// with no colon has no network type and is skipped, as TypedUrl refuses it.
 				int separatorIndex = value.IndexOf(':');
+				if (separatorIndex < 0)
+				{
+					continue;
+				}
 				// For "twitter:abc" this yields type "twitter" and identifier "abc"; any later
 				// colons stay in the identifier.
 				string type = value.Substring(0, separatorIndex);
