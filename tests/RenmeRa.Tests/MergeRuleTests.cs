@@ -113,8 +113,8 @@ namespace RenmeRa.Tests
             {
                 var c = Process(Name, "TEL;TYPE=WORK:+41 44 668 18 00", "TEL;TYPE=CELL:+33612345678", "TEL;TYPE=PAGER:+41 12", "TEL;TYPE=CAR:044 668 18 01", "TEL;TYPE=HOME:+4112345678901234");
                 Assert.NotNull(c);
-                Assert.Equal("446681800", c.GetString("BusinessTelephoneNumber"));
-                Assert.Equal("612345678", c.GetString("MobileTelephoneNumber"));
+                Assert.Equal("044 668 18 00", c.GetString("BusinessTelephoneNumber"));
+                Assert.Equal("06 12 34 56 78", c.GetString("MobileTelephoneNumber"));
                 Assert.Equal("+41 12", c.GetString("PagerNumber"));
                 Assert.NotNull(c.GetString("CarTelephoneNumber"));
                 Assert.Equal("+4112345678901234", c.GetString("HomeTelephoneNumber"));
@@ -210,9 +210,9 @@ namespace RenmeRa.Tests
                 contact.Email1Address = Sender;
                 contact.Save();
             }
-            Send("TEL;TYPE=CELL:+1 917 555 0199", "X-URL:twitter:https://twitter.com/jd" + _id);
+            Send("TEL;TYPE=CELL:+1 917 555 0199", "X-URL:twitter:https://twitter.com/jd" + _id, "X-ID:nonetwork");
             var logEvent = _f.Addin.EventLogger.Events.Single(e => e.IsAmbiguity && e.ContactName.Contains("Amb1 " + _id));
-            Assert.Equal("twitter:https://twitter.com/jd" + _id, logEvent.Ambiguity.VCard.ExtendedTypes.Single().Value);
+            Assert.Equal("twitter:https://twitter.com/jd" + _id, logEvent.Ambiguity.VCard.ExtendedTypes.First().Value);
             var properties = logEvent.Ambiguity.LogEventProperties;
             Assert.NotNull(properties);
             Assert.Contains(properties, p => p.Value == "https://twitter.com/jd" + _id);

@@ -86,9 +86,9 @@ namespace RenmeRa.Engine.ContactMerging {
               PhoneNumber phoneInfo = null;
               try { phoneInfo = ExtractPhoneNumber(number); } catch (NumberParseException e) { TraceUtil.TraceWarning(e); }
               if (phoneInfo != null) {
-                // NationalNumber is numeric, so leading zeros and formatting are dropped; for
-                // example "+41 44 123 45 67" becomes "441234567".
-                number = String.Format("{0}", phoneInfo.NationalNumber);
+                // The national format keeps the trunk prefix, so it can be dialled in the
+                // country; for example "+41 44 123 45 67" becomes "044 123 45 67".
+                number = PhoneNumberUtil.GetInstance().Format(phoneInfo, PhoneNumberFormat.NATIONAL);
               }
               TraceUtil.TraceInformation("We consider national number {0}", number);
             }
