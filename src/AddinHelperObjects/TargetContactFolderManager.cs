@@ -446,6 +446,7 @@ namespace RenmeRa.AddinHelperObjects
                 catch (Exception exception)
                 {
                     Addin.LogActivityException(exception);
+                    result = false;
                 }
             }
             return result;
