@@ -558,9 +558,9 @@ namespace RenmeRa.Extensions
                                          : string.Format("{0} <{1}>", realSenderName, mailItem.GetRealSenderSmtpEmailAddress()));
 
             mailSourceParameters.Add("AnalysisStrategy", "CALTADEX_CORE");
-            // The offset is taken at new DateTime(), that is 1 January of year 1, not at the
-            // current date, and only whole hours are kept. A zone at UTC+5:30 gives "5".
-            mailSourceParameters.Add("UserTimeZoneOffset", TimeZone.CurrentTimeZone.GetUtcOffset(new DateTime()).Hours.ToString(CultureInfo.InvariantCulture));
+            // The offset is taken now, so daylight saving time counts; only whole hours are
+            // kept. A zone at UTC+5:30 gives "5".
+            mailSourceParameters.Add("UserTimeZoneOffset", TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now).Hours.ToString(CultureInfo.InvariantCulture));
             
             bool isAddressingModeSet = false;
             bool isHeaderToSet = false;
