@@ -109,9 +109,13 @@ namespace RenmeRa.CoreUtil
             else if (propertyChangedEventArgs.PropertyName == "LogFilePath")
             {
                 Flush();
-                // Changing the path clears the current file and reopens it; LogFilePath itself is
-                // not re-read here.
-                Clear();
+                // Writing goes on in the file at the new path; the old file is left as it is.
+                lock (FileLock)
+                {
+                    Close(false);
+                    LogFilePath = Settings.Default.LogFilePath;
+                    Open(false);
+                }
             }
         }
 
@@ -126,6 +130,8 @@ namespace RenmeRa.CoreUtil
                     if (_bufferedTrace)
                     {
                         _cacheFlushTimer.Dispose();
+                        // The lines still cached are written before the file is closed.
+                        Flush();
                     }
                     if (_traceWriter != null)
                     {
@@ -210,8 +216,8 @@ namespace RenmeRa.CoreUtil
             }
             catch (Exception ex)
             {
-                AddinModule.CurrentInstance.LogActivityException(ex);
                 _traceWriter = null;
+                AddinModule.CurrentInstance.LogActivityException(ex);
             }
         }
 

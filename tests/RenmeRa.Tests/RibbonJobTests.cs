@@ -157,10 +157,24 @@ namespace RenmeRa.Tests
             _f.Ui(() => TraceUtil.TraceInformation("Marker before clearing"));
             WithOptions(page => Press(page, "_buttonClearLog"));
             _f.Ui(() => { TraceUtil.TraceInformation("Marker after clearing"); System.Diagnostics.Trace.Flush(); }); // what the minute's flush does
-            using (var file = new StreamReader(new FileStream(log.LogFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                Assert.Contains("Marker after clearing", file.ReadToEnd());
+            string Read(string path) { using (var file = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))) return file.ReadToEnd(); }
+            Assert.Contains("Marker after clearing", Read(log.LogFilePath));
             var contents = _f.Ui(() => log.GetContents());
             Assert.DoesNotContain("Marker before clearing", contents);
+
+            // A new path in the backstage box takes the lines that follow; the old file stays.
+            var oldPath = log.LogFilePath;
+            var moved = Path.Combine(_f.DataFolder, "moved.log");
+            KeepSettings(() =>
+            {
+                _f.Ui(() => { Settings.Default.LogFilePath = moved; TraceUtil.TraceInformation("Marker after moving"); });
+                Assert.Contains("Marker after moving", Read(moved));
+                // A path that cannot be opened stops the log; the failure is not written to the closed file.
+                _f.Ui(() => { Settings.Default.LogFilePath = Path.Combine(moved, "no-such-folder", "x.log"); TraceUtil.TraceInformation("Marker after a bad path"); });
+            });
+            Assert.Equal(oldPath, log.LogFilePath);
+            Assert.Contains("Marker after clearing", Read(oldPath));
+            Assert.DoesNotContain("Marker after moving", Read(oldPath));
 
             var logs = Path.Combine(_f.DataFolder, "logs");
             int errors = Count(nameof(Forms.Messages.Error.CannotSendLogfileError));
